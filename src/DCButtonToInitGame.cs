@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class DCButtonToInitGame : DCButtonToAction {
+	
+	public override void ButtonAct () {
+		
+	}
+	
+}

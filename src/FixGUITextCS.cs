@@ -1,0 +1,21 @@
+using ArabicSupport;
+using UnityEngine;
+
+public class FixGUITextCS : MonoBehaviour
+{
+	public string text;
+
+	public bool tashkeel = true;
+
+	public bool hinduNumbers = true;
+
+	private void Start()
+	{
+		// Shaped once at start, so later edits to text are not shown.
+		base.gameObject.GetComponent<GUIText>().text = ArabicFixer.Fix(this.text, this.tashkeel, this.hinduNumbers);
+	}
+
+	private void Update()
+	{
+	}
+}

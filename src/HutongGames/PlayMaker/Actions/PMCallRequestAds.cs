@@ -1,0 +1,22 @@
+using UnityEngine;
+
+#if ! UNITY_EDITOR
+#if UNITY_ADS
+using UnityEngine.Advertisements;
+#endif
+#endif
+
+
+namespace HutongGames.PlayMaker.Actions
+{
+	[ActionCategory("LANVOMEX")]
+	public class PMCallRequestAds : FsmStateAction
+	{
+
+		public override void OnEnter()
+		{
+			ADSController.RequestAds();
+			Finish();
+		}
+	}
+}

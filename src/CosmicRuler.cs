@@ -769,7 +769,7 @@ public class CosmicRuler : MonoBehaviour {
                     break;
             }
 
-            GameObject msgUIGo = MenuProvider.Instance.InstanceMenu("MsgObjectBox", "UIAnchor");
+            GameObject msgUIGo = MenuProvider.Instance.InstanceMenu("MsgObjectBox", "UIAnchor").gameObject;
             UIMsgObjectBox msg = msgUIGo.GetComponent<UIMsgObjectBox>();
             msg.InitMsg(textMsg);
         }

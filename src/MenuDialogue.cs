@@ -107,7 +107,7 @@ public class MenuDialogue : MonoBehaviour , IMenu {
     /// The callback is stored and later called with the index of the button pressed. Either text
     /// target may be null, and the one that is set gets the message.
     /// </summary>
-    public void Init(string contentsStr, string yesStr, string noStr, System.Action<int> callback)
+    public void Init(string contentsStr, string yesStr, string noStr, System.Action<int> callback = null)
     {
         _callback = callback;
 

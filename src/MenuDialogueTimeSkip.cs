@@ -114,7 +114,7 @@ public class MenuDialogueTimeSkip : MonoBehaviour, IMenu
     {
     }
     //======================================
-    public void Init(BuildRecordData buildRecord, Action<int> callback)
+    public void Init(BuildRecordData buildRecord, Action<int> callback = null)
     {
         _buildRecord = buildRecord;
         _callback = callback;

@@ -94,7 +94,7 @@ public class TimerBuildRecord : MonoBehaviour
         }
     }
 
-    public static void AddTimer(string name, float duration, string callbackString, string options)
+    public static void AddTimer(string name, float duration, string callbackString, string options = null)
     {
         int i = GetTimerIndex(name);
         // A name that is already in the list adds to that record's queue, and the duration and

@@ -88,9 +88,9 @@ public class UICrewSlot : MonoBehaviour, IDragHandler, IDropHandler, IBeginDragH
 
 			tCrewConst.crewIconRsc.LoadAsync(OnSpriteLoaded, "parts");
 
-			// Crew in training or awaiting confirmation are drawn at 30% alpha. The same state
-			// check blocks dragging them.
-			if(tCrewData.state != CrewState.Normal) {
+			// Crew not on standby (in training, awaiting confirmation or on board) are drawn at 30%
+			// alpha. The same state check blocks dragging them.
+			if(tCrewData.state != CrewState.Standby) {
 				crewSpr.color		= new Color(1f, 1f, 1f, 0.3f);
 			} else {
 				crewSpr.color		= Color.white;
@@ -132,7 +132,7 @@ public class UICrewSlot : MonoBehaviour, IDragHandler, IDropHandler, IBeginDragH
 		
 		// This lookup runs before the empty-uid check below, so a tile with no crew throws here
 		// instead of returning.
-		if(CrewData.dict[_crewUId].state != CrewState.Normal)
+		if(CrewData.dict[_crewUId].state != CrewState.Standby)
 			return;
 		
 		if(string.IsNullOrEmpty(_crewUId))

@@ -350,7 +350,7 @@ public class UIShipAssignList : MonoBehaviour
 		}
 	}
 	
-	void SelectSlotDetail ( ShipListSlot slot )
+	void SelectSlotDetail ( ShipListSlotUI slot )
 	{
 		if( string.IsNullOrEmpty( slot._shipUID ) )
 			return;

@@ -79,8 +79,8 @@ public class UIShipHangarFilter : MonoBehaviour {
 		UIShipHangarFilter._filterNum = num ;
 		UpdateUI();
 
-		// Listeners hear the change only after the tabs are redrawn; this throws if nothing has
-		// subscribed yet.
+		// Listeners hear the change only after the tabs are redrawn; with nobody subscribed yet
+		// this does nothing.
 		OnFilterChange.doAction(_filterNum);
 
 	}

@@ -343,7 +343,7 @@ public class UIShipHangarSlot : MonoBehaviour {
 	public void ButtonAct_Repair(){
 		if(_shipData == null || _shipData.state != ShipState.Standby ) return ;
 
-		MenuDialogue menu = ((GameObject)MenuProvider.Instance.InstanceMenu("MenuDialogue" , "UIAnchor")).GetComponent<MenuDialogue>() ;
+		MenuDialogue menu = ((GameObject)MenuProvider.Instance.InstanceMenu("MenuDialogue" , "UIAnchor").gameObject).GetComponent<MenuDialogue>() ;
 		// Repair takes 60 seconds per missing hull point, e.g. hull 70 gives 30 x 60 = 1800
 		// seconds.
 		menu.Init(string.Format( Localization.Get("rapairTimeDesc").ToUpper(), DCUtility.GetTimeString((100-_shipData.currentHullHp) * 60 , 0)) ,Localization.Get("yes").ToUpper() , Localization.Get("no").ToUpper() , Action_Repair);
@@ -376,7 +376,7 @@ public class UIShipHangarSlot : MonoBehaviour {
 		
 		if(_shipData == null || _shipData.state != ShipState.Upgrade ) return ;
 		
-		MenuDialogueTimeSkip menu = ((GameObject)MenuProvider.Instance.InstanceMenu("MenuDialogueTimeSkip" , "UIAnchor")).GetComponent<MenuDialogueTimeSkip>();
+		MenuDialogueTimeSkip menu = ((GameObject)MenuProvider.Instance.InstanceMenu("MenuDialogueTimeSkip" , "UIAnchor").gameObject).GetComponent<MenuDialogueTimeSkip>();
 		
 		menu.Init(TimerBuildRecord.GetTimerRecord("upgrade-"+_shipData.shipUId));
 		
@@ -387,7 +387,7 @@ public class UIShipHangarSlot : MonoBehaviour {
 		
 		if(_shipData == null || _shipData.state != ShipState.Repair ) return ;
 		
-		MenuDialogueTimeSkip menu = ((GameObject)MenuProvider.Instance.InstanceMenu("MenuDialogueTimeSkip" , "UIAnchor")).GetComponent<MenuDialogueTimeSkip>();
+		MenuDialogueTimeSkip menu = ((GameObject)MenuProvider.Instance.InstanceMenu("MenuDialogueTimeSkip" , "UIAnchor").gameObject).GetComponent<MenuDialogueTimeSkip>();
 		
 		menu.Init(TimerBuildRecord.GetTimerRecord("repair-"+_shipData.shipUId));
 		
@@ -409,7 +409,7 @@ public class UIShipHangarSlot : MonoBehaviour {
 		
 		if(_shipData == null || _shipData.state != ShipState.Building ) return ;
 		
-		MenuDialogueTimeSkip menu = ((GameObject)MenuProvider.Instance.InstanceMenu("MenuDialogueTimeSkip" , "UIAnchor")).GetComponent<MenuDialogueTimeSkip>();
+		MenuDialogueTimeSkip menu = ((GameObject)MenuProvider.Instance.InstanceMenu("MenuDialogueTimeSkip" , "UIAnchor").gameObject).GetComponent<MenuDialogueTimeSkip>();
 		
 		menu.Init(TimerBuildRecord.GetTimerRecord("build-"+_shipData.shipUId));
 		

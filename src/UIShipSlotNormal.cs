@@ -101,7 +101,7 @@ public class UIShipSlotNormal : MonoBehaviour {
 			UpdateUI();
 			UIShipHangar.onFormationChange.doAction();
 		}else{
-			MenuDialogue menu = ((GameObject)MenuProvider.Instance.InstanceMenu("MenuSimpleDialogue" , "UIAnchor")).GetComponent<MenuDialogue>() ;
+			MenuDialogue menu = ((GameObject)MenuProvider.Instance.InstanceMenu("MenuSimpleDialogue" , "UIAnchor").gameObject).GetComponent<MenuDialogue>() ;
 			menu.Init( Localization.Get("areaLimit").ToUpper() ,  Localization.Get("close").ToUpper() , Localization.Get("close").ToUpper());
 		}
 		
@@ -109,7 +109,7 @@ public class UIShipSlotNormal : MonoBehaviour {
 
 	public void ButtonAct_RetireShip(){
 		
-		MenuDialogue menu = ((GameObject)MenuProvider.Instance.InstanceMenu("MenuDialogue" , "UIAnchor")).GetComponent<MenuDialogue>() ;
+		MenuDialogue menu = ((GameObject)MenuProvider.Instance.InstanceMenu("MenuDialogue" , "UIAnchor").gameObject).GetComponent<MenuDialogue>() ;
 		menu.Init(Localization.Get("retireDesc").ToUpper(),Localization.Get("yes").ToUpper() , Localization.Get("no").ToUpper() , Action_RetireShip);
 	}
 	
@@ -141,7 +141,7 @@ public class UIShipSlotNormal : MonoBehaviour {
 	}
 
 	public void ButtonAct_Upgrade(){
-		UIShipUpgrade shipUpgrade = ((GameObject)MenuProvider.Instance.InstanceMenu("MenuShipUpgrade" , "UIAnchor")).GetComponent<UIShipUpgrade>() ;
+		UIShipUpgrade shipUpgrade = ((GameObject)MenuProvider.Instance.InstanceMenu("MenuShipUpgrade" , "UIAnchor").gameObject).GetComponent<UIShipUpgrade>() ;
 		shipUpgrade.Init( _shipData ) ;
 	}
 

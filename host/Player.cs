@@ -1,0 +1,262 @@
+// The start: plays the part of the Unity player and no more. It builds the boot scene from the
+// game's own components (found by name, as the player finds them in a scene file), runs the frame
+// loop, and carries out typed lines that stand in for the touch screen and the display.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using StandIn;
+using UnityEngine;
+using Object = UnityEngine.Object;
+
+namespace Host
+{
+    public static class Player
+    {
+        /// <summary>The first scene's objects in load order: object name, then its components.
+        /// A Resources prefab at boot/NAME, where there is one, is used instead (inspector values).</summary>
+        static readonly string[][] BootScene =
+        {
+            new[] { "StartFlag", "StartFlag" },
+            new[] { "ConstData" },
+            new[] { "AppData", "AppData" },
+            new[] { "DataClass", "DataClass" },
+            new[] { "SettingData", "SettingData" },
+            new[] { "TimerBuildRecord", "TimerBuildRecord" },
+            new[] { "UIAnchor", "UIAnchor" },
+            new[] { "MenuProvider", "MenuProvider" },
+            new[] { "ToasterMessage", "ToasterMessage" },
+            new[] { "AudioProvider", "AudioProvider" },
+            new[] { "DCResourceProvider", "DCResourceProvider" },
+            new[] { "GameServiceManager", "GameServiceManager" },
+            new[] { "PurchaseHandler", "PurchaseHandler" },
+            new[] { "AdmobHandler", "AdmobHandler" },
+            new[] { "UnityAdsHandler", "UnityAdsHandler" },
+            new[] { "GameControl" },
+        };
+
+        public static Assembly Game => typeof(Player).Assembly.GetReferencedAssemblies()
+            .Where(a => a.Name == "Game").Select(Assembly.Load).FirstOrDefault() ?? Assembly.Load("Game");
+
+        public static Type GameType(string name) => Game.GetType(name) ?? Type.GetType(name + ", Stubs");
+
+        /// <summary>Boots the game into a fresh world: data folder, boot scene, first FSM step.</summary>
+        public static void Boot(string dataPath)
+        {
+            Engine.Reset();
+            if (dataPath != null) Engine.DataPath = Path.GetFullPath(dataPath);
+            Directory.CreateDirectory(Engine.DataPath);
+            Engine.SceneLoader = BuildScene;
+            foreach (var entry in BootScene) BuildBootObject(entry);
+            RootFsmFirstStep();
+            Engine.Step();
+        }
+
+        static void BuildBootObject(string[] entry)
+        {
+            string name = entry[0];
+            if (name == "ConstData") { LoadConstData(); return; }
+            if (name == "GameControl") { BuildGameControl(); return; }
+            var prefab = Resources.Load<GameObject>("boot/" + name);
+            if (prefab != null)
+            {
+                var obj = Object.Instantiate(prefab);
+                obj.name = name;
+                return;
+            }
+            var types = entry.Skip(1).Select(GameType).ToList();
+            if (types.Any(t => t == null)) return;  // not in the build yet
+            var go = new GameObject(name);
+            if (name == "UIAnchor") go.tag = "UIAnchor";
+            foreach (var t in types) go.AddComponent(t);
+        }
+
+        /// <summary>Every const-data loader prefab under Resources/const, as the scene held them.</summary>
+        static void LoadConstData()
+        {
+            string dir = Path.Combine(Engine.ResourcesRoot, "const");
+            if (!Directory.Exists(dir)) return;
+            foreach (var file in Directory.GetFiles(dir, "*.prefab").OrderBy(f => f, StringComparer.Ordinal))
+            {
+                var prefab = Resources.Load<GameObject>("const/" + Path.GetFileNameWithoutExtension(file));
+                if (prefab != null) Object.Instantiate(prefab);
+            }
+        }
+
+        /// <summary>GameControl with its root FsmEntity: an FSM of one state and no transitions (the
+        /// game's FSM graphs are assets that are not in the tree).</summary>
+        static void BuildGameControl()
+        {
+            var gcType = GameType("GameControl");
+            var entityType = GameType("FsmEntity");
+            if (gcType == null || entityType == null) return;
+            var root = Resources.Load<GameObject>("fsm/FsmMain");
+            var go = new GameObject("GameControl");
+            go.SetActive(false);
+            var gc = go.AddComponent(gcType);
+            var listType = typeof(List<>).MakeGenericType(entityType);
+            var list = (System.Collections.IList)Activator.CreateInstance(listType);
+            if (root != null) list.Add(root.GetComponent(entityType));
+            gcType.GetField("fsmEntityPrefabs").SetValue(gc, list);
+            go.SetActive(true);
+        }
+
+        /// <summary>The root FSM's first state calls FsmMain.DataInit, as the FSM's call-method action does.</summary>
+        static void RootFsmFirstStep()
+        {
+            var fsm = CurrentFsm();
+            if (fsm == null) return;
+            var main = fsm.GetComponent(GameType("FsmMain"));
+            main?.GetType().GetMethod("DataInit").Invoke(main, null);
+        }
+
+        public static Component CurrentFsm()
+        {
+            var gcType = GameType("GameControl");
+            var gc = gcType?.GetField("Instance").GetValue(null) as Component;
+            if (gc == null) return null;
+            return gcType.GetField("currentFsm").GetValue(gc) as Component;
+        }
+
+        /// <summary>Loads a scene other than the boot scene: its objects come from a Resources
+        /// prefab scene/NAME where the project ships one.</summary>
+        static void BuildScene(string name)
+        {
+            var prefab = Resources.Load<GameObject>("scene/" + name);
+            if (prefab != null) Object.Instantiate(prefab).name = name;
+        }
+
+        /// <summary>Carries out one typed line. Returns false after quit.</summary>
+        public static bool Execute(string line, TextWriter output)
+        {
+            line = line.Trim();
+            if (line.Length == 0 || line.StartsWith("#")) return true;
+            string[] parts = line.Split(new[] { ' ' }, 2);
+            string cmd = parts[0], rest = parts.Length > 1 ? parts[1].Trim() : "";
+            try
+            {
+                switch (cmd)
+                {
+                    case "open":
+                        var mp = GameType("MenuProvider");
+                        var inst = mp.GetField("Instance", BindingFlags.Public | BindingFlags.Static).GetValue(null);
+                        mp.GetMethod("OpenMenu", new[] { typeof(string) }).Invoke(inst, new object[] { rest });
+                        Engine.Step();
+                        break;
+                    case "tap":
+                        Tap(rest, output);
+                        Engine.Step();
+                        break;
+                    case "event":
+                        var fsm = CurrentFsm();
+                        if (fsm == null) throw new InvalidOperationException("no current FSM");
+                        fsm.GetType().GetMethod("SendEvent", new[] { typeof(string) }).Invoke(fsm, new object[] { rest });
+                        Engine.Step();
+                        break;
+                    case "key":
+                        var key = (KeyCode)Enum.Parse(typeof(KeyCode), rest, true);
+                        Engine.KeysDown.Add(key);
+                        Engine.Step();
+                        Engine.KeysDown.Clear();
+                        break;
+                    case "type":
+                        TouchScreenKeyboard.StandInEnter(rest);
+                        Engine.Step();
+                        break;
+                    case "wait":
+                        Engine.Run(float.Parse(rest, CultureInfo.InvariantCulture));
+                        break;
+                    case "screen":
+                        foreach (var text in Screen()) output.WriteLine(text);
+                        break;
+                    case "quit":
+                        Engine.Quit();
+                        return false;
+                    default:
+                        output.WriteLine("unknown line: " + line);
+                        break;
+                }
+            }
+            catch (Exception e)
+            {
+                if (e is TargetInvocationException && e.InnerException != null) e = e.InnerException;
+                output.WriteLine("error: " + line + ": " + e.Message);
+            }
+            return true;
+        }
+
+        /// <summary>Calls METHOD on the newest active component of TYPE, as a button bound to it would.</summary>
+        static void Tap(string rest, TextWriter output)
+        {
+            string[] words = rest.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+            int dot = words[0].LastIndexOf('.');
+            string typeName = words[0].Substring(0, dot), methodName = words[0].Substring(dot + 1);
+            var type = GameType(typeName) ?? throw new ArgumentException("no type " + typeName);
+            var target = Object.FindObjectsOfType(type).OfType<Component>()
+                .OrderByDescending(c => c.GetInstanceID()).FirstOrDefault()
+                ?? throw new InvalidOperationException("no active " + typeName);
+            string[] args = words.Skip(1).ToArray();
+            var method = type.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)
+                .Where(m => m.Name == methodName && m.GetParameters().Count(p => !p.IsOptional) <= args.Length && m.GetParameters().Length >= args.Length)
+                .OrderBy(m => m.GetParameters().Length).FirstOrDefault()
+                ?? throw new MissingMethodException(typeName, methodName);
+            var ps = method.GetParameters();
+            var values = new object[ps.Length];
+            for (int i = 0; i < ps.Length; i++)
+                values[i] = i < args.Length ? Convert(args[i], ps[i].ParameterType) : ps[i].DefaultValue;
+            method.Invoke(method.IsStatic ? null : target, values);
+        }
+
+        static object Convert(string text, Type type)
+        {
+            if (type == typeof(string)) return text;
+            if (type.IsEnum) return Enum.Parse(type, text, true);
+            return System.Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>The texts of the active TextMesh/Text components, in hierarchy order.</summary>
+        public static List<string> Screen()
+        {
+            var result = new List<string>();
+            foreach (var root in Engine.Roots()) Collect(root.transform, result);
+            return result;
+        }
+
+        static void Collect(Transform t, List<string> result)
+        {
+            if (!t.gameObject.activeInHierarchy) return;
+            foreach (var c in t.GetComponents<Component>())
+            {
+                string text = (c as TextMesh)?.text ?? (c as UnityEngine.UI.Text)?.text;
+                if (!string.IsNullOrEmpty(text)) result.Add(text);
+            }
+            for (int i = 0; i < t.childCount; i++) Collect(t.GetChild(i), result);
+        }
+    }
+
+    public static class Program
+    {
+        public static int Main(string[] args)
+        {
+            string data = Environment.GetEnvironmentVariable("GAME_DATA_PATH") ?? "save";
+            string script = null;
+            for (int i = 0; i < args.Length; i++)
+            {
+                if (args[i] == "--data" && i + 1 < args.Length) data = args[++i];
+                else script = args[i];
+            }
+            Engine.LogToConsole = true;
+            Player.Boot(data);
+            TextReader input = script != null ? new StreamReader(script) : Console.In;
+            string line;
+            while ((line = input.ReadLine()) != null)
+            {
+                if (!Player.Execute(line, Console.Out)) break;
+            }
+            return 0;
+        }
+    }
+}

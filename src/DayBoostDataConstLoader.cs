@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Loads the daily boosts; a concrete subclass so the loader can sit on a GameObject.
+/// </summary>
+public class DayBoostDataConstLoader : ConstDataLoader<DayBoostDataConst>
+{
+}

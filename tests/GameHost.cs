@@ -1,0 +1,32 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using Host;
+using StandIn;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Tests
+{
+    /// <summary>Boots the game through the host's own code into a fresh data folder and drives it
+    /// with the host's typed lines.</summary>
+    public static class GameHost
+    {
+        public static string Boot(string dataPath = null)
+        {
+            dataPath = dataPath ?? Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+            Engine.LogToConsole = false;
+            Player.Boot(dataPath);
+            return dataPath;
+        }
+
+        /// <summary>Runs typed lines; returns what they printed.</summary>
+        public static string Lines(params string[] lines)
+        {
+            var output = new StringWriter();
+            foreach (var line in lines) Player.Execute(line, output);
+            return output.ToString();
+        }
+    }
+}

@@ -545,8 +545,8 @@ public class AIManager : MonoBehaviour
             {
                 int atk = data.isBoss ? GameData.enemyBossAtk : GameData.enemyAtk;
 
-                // Passive tech ships deal half attack.
-                if (data.techType == StarShipTech.Passive) atk = (int)(atk * 0.5f);
+                // Passive tech ships (the defense and special lines) deal half attack.
+                if (data.techType == TechType.TechDefense || data.techType == TechType.TechSpecial) atk = (int)(atk * 0.5f);
                 if (GameData.isPVPMode > 0) atk = (int)Mathf.Min(atk * PVPCorrectionAtkState(), AppData.Instance.maxPVPAtk);
                     GameObject launcher = UnityEngine.Object.Instantiate(attackLauncherPrite) as GameObject;
                     launcher.transform.SetParentAndReset(go.transform, true, true, true);

@@ -272,7 +272,7 @@ public class BattleShipController : MonoBehaviour {
         if (moveTarget)
             moveTarget.SetActive(true);
         else
-            moveTarget = DCResourceProvider.InstancePrefab("movePoint", null);
+            moveTarget = DCResourceProvider.InstancePrefab("movePoint");
 
         moveTarget.transform.position = movePos;
 
@@ -300,7 +300,7 @@ public class BattleShipController : MonoBehaviour {
         if (moveTarget)
             moveTarget.SetActive(true);
         else
-            moveTarget = DCResourceProvider.InstancePrefab("movePoint", null);
+            moveTarget = DCResourceProvider.InstancePrefab("movePoint");
 
         moveTarget.transform.position = movePos;
 

@@ -60,17 +60,17 @@ public class CrewData
     }
 
     /// <summary>
-    /// Hiring price in gems: 20 per grade step of every skill, at least 20. Example: grades 2, 1,
-    /// 0 give 20 * (3 + 2 + 1) = 120.
+    /// Hiring price in minerals: 500 per grade step of every skill, at least 500. Example: grades
+    /// 2, 1, 0 give 500 * (3 + 2 + 1) = 3000.
     /// </summary>
     public DCCost GetHireCost()
     {
         int amount = 0;
         for (int i = 0; i < skills.Count; i++)
         {
-            amount += (skills[i].grade + 1) * 20;
+            amount += (skills[i].grade + 1) * 500;
         }
-        return new DCCost(DCCostType.Gem, Mathf.Max(20, amount));
+        return new DCCost(DCCostType.Mineral, Mathf.Max(500, amount));
     }
 
     /// <summary>

@@ -1034,7 +1034,7 @@ public class DataClass : MonoBehaviour
     /// Plays a sound, opens the gift dialog and grants the reward, then writes right away instead
     /// of through the throttle. The callback goes to the dialog, not called here.
     /// </summary>
-    public void GetReward(RewardData reward, Action callback)
+    public void GetReward(RewardData reward, Action callback = null)
     {
         DCUtility.soundPopAtOrigin("descovery", false);
 

@@ -50,9 +50,9 @@ public class FleetFormation : MonoBehaviour {
         int grad = 0;
         for (int i = 0; i < userData.shipList.Count; i++)
         {
-            // Ships with no slot in this formation or not alive are skipped entirely, and they
-            // also add nothing to the radar total.
-            if (userData.shipList[i].formationPos[formationNum] != IntVector2.noPoint && userData.shipList[i].state == DestroyState.Live)
+            // Ships with no slot in this formation or not alive (in Standby) are skipped entirely,
+            // and they also add nothing to the radar total.
+            if (userData.shipList[i].formationPos[formationNum] != IntVector2.noPoint && userData.shipList[i].state == ShipState.Standby)
             {
                 StarShipConst sConst = ConstData<StarShipConst>.dict[userData.shipList[i].shipId];
                 GameObject shipObj = Object.Instantiate(sConst.shipPrefabRsc.Load(null) as GameObject);

@@ -64,7 +64,7 @@ public class LaserBullet : MonoBehaviour
 			if (!this.hitShip.ContainsKey(hitDamage.UID))
 			{
 				this.hitShip.Add(hitDamage.UID, true);
-				hitDamage.Damage(this.ID, this.UID, this.teamType, this.atk, this.isION ? DCDamageType.DTIon : DCDamageType.DTNone);
+				hitDamage.Damage(this.ID, this.UID, this.teamType, this.atk, this.isION ? DCDamageType.ion : DCDamageType.laser);
 			}
 			// A non-piercing beam stops at its first counted hit. Shields and fortresses stop even
 			// a piercing beam.

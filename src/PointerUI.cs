@@ -102,6 +102,11 @@ public class PointerUI : MonoBehaviour
 
 	private SpaceShipDamage _ssd;
 
+	/// <summary>
+	/// Point types as TrackingPointForMap.GetPointType returns them: FortressPlus is a defense fortress (2).
+	/// </summary>
+	public static class PointerType { public const int FortressPlus = 2; }
+
     [Serializable]
 	public struct PointProp
 	{

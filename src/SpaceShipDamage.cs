@@ -414,13 +414,13 @@ public class SpaceShipDamage : MonoBehaviour
                     data.CrewEarnedExp(1, "CrewSkillDefense");
                 }
 
-                HealthChangeInfo info = new HealthChangeInfo {
+                HealthChangeInfo healthInfo = new HealthChangeInfo {
                     damageable = this,
                     newHealth = currentHP,
                     oldHealth = currentHP
                 };
 
-                ChangeHealth(-damage, info);
+                ChangeHealth(-damage, healthInfo);
 
                 if (currentHP <= 0)
                 {

@@ -17,6 +17,7 @@ namespace Tests
         {
             dataPath = dataPath ?? Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
             Engine.LogToConsole = false;
+            StaticState.Restore();
             Player.Boot(dataPath);
             return dataPath;
         }

@@ -31,7 +31,9 @@ namespace Host
             new[] { "ToasterMessage", "ToasterMessage" },
             new[] { "AudioProvider", "AudioProvider" },
             new[] { "DCResourceProvider", "DCResourceProvider" },
+            new[] { "DCResourceAsync", "DCResourceAsync" },
             new[] { "GameServiceManager", "GameServiceManager" },
+            new[] { "FirebaseDBManager", "FirebaseDBManager" },
             new[] { "PurchaseHandler", "PurchaseHandler" },
             new[] { "AdmobHandler", "AdmobHandler" },
             new[] { "UnityAdsHandler", "UnityAdsHandler" },
@@ -51,6 +53,7 @@ namespace Host
             Directory.CreateDirectory(Engine.DataPath);
             Engine.SceneLoader = BuildScene;
             foreach (var entry in BootScene) BuildBootObject(entry);
+            foreach (var root in Engine.Roots().ToList()) root.AddComponent(GameType("DCPersist"));  // the boot scene's objects persist across scene loads
             RootFsmFirstStep();
             Engine.Step();
         }
@@ -60,7 +63,7 @@ namespace Host
             string name = entry[0];
             if (name == "ConstData") { LoadConstData(); return; }
             if (name == "GameControl") { BuildGameControl(); return; }
-            var prefab = Resources.Load<GameObject>("boot/" + name);
+            var prefab = Resources.Load<GameObject>(name == "AppData" ? "app/AppData" : "boot/" + name);
             if (prefab != null)
             {
                 var obj = Object.Instantiate(prefab);
@@ -125,7 +128,7 @@ namespace Host
         /// prefab scene/NAME where the project ships one.</summary>
         static void BuildScene(string name)
         {
-            var prefab = Resources.Load<GameObject>("scene/" + name);
+            var prefab = Resources.Load<GameObject>("scene/" + (name.StartsWith("map-") ? "battle" : name));
             if (prefab != null) Object.Instantiate(prefab).name = name;
         }
 
@@ -254,7 +257,7 @@ namespace Host
             string line;
             while ((line = input.ReadLine()) != null)
             {
-                if (!Player.Execute(line, Console.Out)) break;
+                if (!Player.Execute(line, Console.Out) || Engine.QuitRequested) break;
             }
             return 0;
         }

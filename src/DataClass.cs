@@ -129,7 +129,11 @@ public class DataClass : MonoBehaviour
 
     public void DataReset()
     {
-
+        userData = DCFileManager.readOriginalFileBody("userData") as UserData;
+        userData.DataInit();
+        PurchaseHandler.Instance.CheckNonConsumable();
+        SaveUserData();
+        GameControl.Instance.currentFsm.SendEvent("RESET_GAME");
     }
 
     public void DataInit()

@@ -35,7 +35,16 @@ namespace UnityEngine
 
         public Collider collider { get { return m_Collider; } }
 
-        public Transform transform { get { return m_Collider != null ? m_Collider.transform : null; } }
+        /// <summary>As in Unity: the transform of the Rigidbody the collider belongs to, else the collider's own.</summary>
+        public Transform transform
+        {
+            get
+            {
+                if (m_Collider == null) return null;
+                Rigidbody body = m_Collider.attachedRigidbody;
+                return body != null ? body.transform : m_Collider.transform;
+            }
+        }
 
         internal RaycastHit(Collider collider, Vector3 point, Vector3 normal, float distance)
         {

@@ -312,7 +312,7 @@ public class GameControl : MonoBehaviour
         MenuProvider.Instance.OpenMenu("loadingCover");
         // One short real-time wait lets the loading cover show before quitting; WaitForSeconds
         // would stall while timeScale is 0.
-        yield return new WaitForSeconds(0.1f);
+        yield return new WaitForSecondsRealtime(0.1f);
 
         Application.Quit();
     }

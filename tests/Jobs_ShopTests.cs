@@ -1,0 +1,229 @@
+using System;
+using System.Linq;
+using HutongGames.PlayMaker.Actions;
+using UnityEngine;
+using UnityEngine.Purchasing;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>J26 shop, J27 packages, J28 reward ads and boosts, driven from the booted host.</summary>
+    public class Jobs_ShopTests
+    {
+        static UserData User => DataClass.Instance.userData;
+
+        static string Screen() => GameHost.Lines("screen");
+
+        /// <summary>What the store answers a purchase of product num: (id, success).</summary>
+        static Tuple<string, bool> StoreAnswer(int num)
+        {
+            Tuple<string, bool> answer = null;
+            PurchaseHandler.Instance.BuyItem(num, (id, ok) => answer = Tuple.Create(id, ok));
+            return answer;
+        }
+
+        // ---- J26 shop ------------------------------------------------------------------------
+
+        [Fact]
+        public void J26_BuyingGemsIsNotPaidAndAPaidPurchaseIsRefusedByReceiptValidationSoNoGemIsAdded()
+        {
+            GameHost.Boot();
+            Assert.Contains("x100 +100", GameHost.Lines("open MenuCreditGem", "wait 0.3", "screen"));
+
+            GameHost.Lines("tap UICredit.ButtonAct_Gem 0", "wait 0.3");
+            Assert.Equal(300, User.gem.Val);
+            Assert.Equal(Tuple.Create("gem01", false), StoreAnswer(0));  // OnPurchaseFailed: not paid
+
+            StandInStore.Paid = true;
+            GameHost.Lines("tap UICredit.ButtonAct_Gem 0", "wait 0.3");
+            Assert.Equal(300, User.gem.Val);
+            Assert.NotEqual(1, User.GetFlag("firstInApp"));
+            Assert.Contains("x100 +100", Screen());
+            // Paid, so ProcessPurchase ran: CrossPlatformValidator refused the receipt, a failure.
+            Assert.Equal(Tuple.Create("goldConsumable1", false), StoreAnswer(0));
+        }
+
+        [Fact]
+        public void J26_GemsTradeForMineralAndGasAndTooFewGemsOpenTheNotEnoughDialogueThatLeadsToTheShop()
+        {
+            GameHost.Boot();
+            GameHost.Lines("open MenuCreditMineral", "wait 0.3");
+            var page = UnityEngine.Object.FindObjectOfType<UICredit>();
+            Assert.True(page.mineralBtn[0].interactable);   // 5000 + 3000 fits the 10000 capacity
+            Assert.False(page.mineralBtn[1].interactable);  // 5000 + 9000 does not
+
+            Assert.Contains("Buy mineral with gems?", GameHost.Lines("tap UICredit.ButtonAct_Mineral 0", "wait 0.3", "screen"));
+            GameHost.Lines("tap MenuDialogue.ButtonActSelect 1", "wait 0.3");
+            Assert.Equal(300, User.gem.Val);
+            GameHost.Lines("tap UICredit.ButtonAct_Mineral 0", "tap MenuDialogue.ButtonActSelect 0", "wait 0.3");
+            Assert.Equal(200, User.gem.Val);
+            Assert.Equal(8000, User.mineral.Val);
+
+            GameHost.Lines("open MenuCreditGas", "tap UICredit.ButtonAct_Gas 0", "tap MenuDialogue.ButtonActSelect 0", "wait 0.3");
+            Assert.Equal(100, User.gem.Val);
+            Assert.Equal(3500, User.gas.Val);
+
+            string screen = GameHost.Lines("tap UICredit.ButtonAct_Gas 1", "tap MenuDialogue.ButtonActSelect 0", "wait 0.3", "screen");
+            Assert.Equal(100, User.gem.Val);
+            Assert.Equal(3500, User.gas.Val);
+            Assert.Contains("NOT ENOUGH GEMS. GO TO THE SHOP?", screen);
+            UICreditTab.currentTabNum = 2;
+            GameHost.Lines("tap MenuDialogue.ButtonActSelect 0", "wait 0.3");
+            Assert.Equal(0, UICreditTab.currentTabNum);
+            Assert.Equal("CREDIT", PlayMakerFSM.SentEvents.Last());
+        }
+
+        // ---- J27 packages --------------------------------------------------------------------
+
+        [Fact]
+        public void J27_NoPackageIsGrantedUnpaidNorPaidSinceReceiptValidationRefusesEveryPurchase()
+        {
+            GameHost.Boot();
+            GameHost.Lines("open MenuPackage", "wait 0.3");
+            foreach (bool paid in new[] { false, true })
+            {
+                StandInStore.Paid = paid;
+                foreach (string pack in new[] { "UIPackageShipPack", "UIPackageCrewPack", "UIPackageMinePack", "UIPackageGrowth" })
+                    GameHost.Lines("tap " + pack + ".ButtonAct_PurchaseItem", "tap MenuDialogue.ButtonActSelect 0", "wait 0.3");
+                Assert.Equal(300, User.gem.Val);
+                foreach (string flag in new[] { "shipPack", "crewPack", "minePack", "growthPack" })
+                    Assert.True(User.GetFlag(flag) <= 0, flag);
+                Assert.Null(UnityEngine.Object.FindObjectOfType<MenuDialogueGetPackage>());
+            }
+            Assert.Equal(Tuple.Create("nonconsumable3", false), StoreAnswer(8));  // ProcessPurchase's refusal
+        }
+
+        [Fact]
+        public void J27_ARefusedPaidPackKeepsItsReceiptSoTheNextReceiptSyncMarksItOwnedAndGetDeliversTheChainedRewards()
+        {
+            GameHost.Boot();
+            GameHost.Lines("open MenuPackage", "wait 0.3");
+            StandInStore.Paid = true;
+            GameHost.Lines("tap UIPackageMinePack.ButtonAct_PurchaseItem", "tap MenuDialogue.ButtonActSelect 0", "wait 0.3");
+            Assert.True(User.GetFlag("minePack") <= 0);
+
+            GameHost.Lines("tap PurchaseHandler.CheckNonConsumable");  // as a cloud load runs it
+            Assert.Equal(1, User.GetFlag("minePack"));
+            int mineral = User.mineralMineData.mineNum.Val, gas = User.gasMineData.mineNum.Val;
+            string screen = GameHost.Lines("tap UIPackageMinePack.ButtonAct_Get", "wait 0.3", "screen");
+            Assert.Equal(800, User.gem.Val);
+            Assert.Contains("x 500", screen);
+            GameHost.Lines("tap MenuDialogueGetPackage.ButtonActSelect 0", "wait 0.3");
+            Assert.Equal(mineral + 2, User.mineralMineData.mineNum.Val);
+            Assert.Equal(gas + 2, User.gasMineData.mineNum.Val);
+            Assert.NotNull(UnityEngine.Object.FindObjectOfType<MenuDialoguePackageMine>());
+            GameHost.Lines("tap MenuDialoguePackageMine.ButtonActSelect 0", "wait 0.3");
+            Assert.Equal(2, User.GetFlag("minePack"));
+            GameHost.Lines("tap UIPackageMinePack.ButtonAct_Get", "wait 0.3");  // flag 2: nothing more
+            Assert.Equal(800, User.gem.Val);
+        }
+
+        [Fact]
+        public void J27_GrowthRewardsOpenByLevelTierAndAClaimedTierShowsDone()
+        {
+            GameHost.Boot();
+            StandInStore.Paid = true;
+            GameHost.Lines("open MenuPackage", "wait 0.3", "tap UIPackageGrowth.ButtonAct_PurchaseItem", "tap MenuDialogue.ButtonActSelect 0",
+                "tap PurchaseHandler.CheckNonConsumable");
+            Assert.Equal(1, User.GetFlag("growthPack"));
+            User.playerLevel.Level = 9;  // zero-based: level 10
+            string screen = GameHost.Lines("tap MenuProvider.CloseMenu MenuPackage", "wait 0.3", "open MenuPackage", "wait 0.3", "screen");
+            Assert.Contains("LV5 GET", screen);
+            Assert.Contains("LV10 GET", screen);
+            Assert.Contains("LV15 LOCKED", screen);
+
+            GameHost.Lines("tap UIPackageGrowth.ButtonAct_GetReward 5", "wait 0.3");
+            Assert.Equal(2, User.bluePrintA.Val);
+            Assert.Equal(1, User.GetFlag("growthRewardGet5"));
+            Assert.Contains("LV5 DONE", GameHost.Lines("tap MenuDialoguePackageBPrint.ButtonActSelect 0", "screen"));
+            int mineral = User.mineralMineData.mineNum.Val;
+            GameHost.Lines("tap UIPackageGrowth.ButtonAct_GetReward 10", "wait 0.3");
+            Assert.Equal(mineral + 1, User.mineralMineData.mineNum.Val);
+            Assert.NotNull(UnityEngine.Object.FindObjectOfType<MenuDialoguePackageMine>());
+        }
+
+        // ---- J28 reward ads and boosts -------------------------------------------------------
+
+        [Fact]
+        public void J28_ARewardAdGives50Gems()
+        {
+            GameHost.Boot();
+            string screen = GameHost.Lines("tap AdmobHandler.RequestAllAds", "wait 0.1", "open MenuRewardAdsGem",
+                "tap UIRewardAdsGem.ButtonAct_RewardAds", "wait 0.1", "screen");
+            Assert.Equal(350, User.gem.Val);
+            Assert.Equal(1, User.adRewardsViewCount.Val);
+            Assert.Contains("Gem + 50", screen);
+        }
+
+        [Fact]
+        public void J28_NoAdIsShownBeforeAdsAreRequestedNorTwiceWithinThirtyMinutes()
+        {
+            GameHost.Boot();
+            GameHost.Lines("open MenuRewardAdsGem", "tap UIRewardAdsGem.ButtonAct_RewardAds", "wait 0.1");
+            Assert.Equal(300, User.gem.Val);
+            Assert.Equal(0, User.adRewardsViewCount.Val);
+
+            GameHost.Lines("tap AdmobHandler.RequestAllAds", "wait 0.1", "tap UIRewardAdsGem.ButtonAct_RewardAds", "wait 0.1",
+                "tap UIRewardAdsGem.ButtonAct_RewardAds", "wait 0.1");
+            Assert.Equal(350, User.gem.Val);
+            Assert.Equal(1, User.adRewardsViewCount.Val);
+
+            User.lastFreeGemTime = DateTime.Now.AddMinutes(-31).ToOADate();
+            GameHost.Lines("tap UIRewardAdsGem.ButtonAct_RewardAds", "wait 0.1");
+            Assert.Equal(400, User.gem.Val);
+        }
+
+        [Fact]
+        public void J28_AnAdBoostStartsAfterFiveAdViewsOneAtATimeForTwelveHoursAndRaisesItsStat()
+        {
+            GameHost.Boot();
+            User.adRewardsViewCount.Val = 4;  // four ads seen earlier
+            GameHost.Lines("tap AdmobHandler.RequestAllAds", "wait 0.1", "open MenuAdBoost", "wait 0.1");
+            var slots = UnityEngine.Object.FindObjectOfType<UIAdBoostDlg>().slots;
+            AdBoostSlot atk = slots.Single(s => s.boostId == "adRewardBoostAtk"), def = slots.Single(s => s.boostId == "adRewardBoostDef");
+            Assert.False(atk.activeBtn.interactable);
+            atk.ButtonAct_StartBoost();  // as its button would call it
+            Assert.Null(TimerBuildRecord.GetTimerRecord("adRewardBoostAtk"));
+            Assert.Equal(0f, DataClass.Instance.GetAtkBoost());
+
+            Assert.Contains("5/5", GameHost.Lines("open MenuRewardAdsGem", "tap UIRewardAdsGem.ButtonAct_RewardAds", "wait 0.1", "screen"));
+            Assert.True(atk.activeBtn.interactable);
+            atk.ButtonAct_StartBoost();
+            GameHost.Lines("wait 0.1");
+            Assert.Equal(0, User.adRewardsViewCount.Val);
+            Assert.Equal(43200f, TimerBuildRecord.GetTimerRecord("adRewardBoostAtk")._buildDurarion);
+            Assert.Equal(0.2f, DataClass.Instance.GetAtkBoost(), 3);
+
+            User.adRewardsViewCount.Val = 5;
+            def.ButtonAct_StartBoost();  // another boost is running
+            Assert.Null(TimerBuildRecord.GetTimerRecord("adRewardBoostDef"));
+
+        }
+
+        [Fact]
+        public void J28_TheDayCheckStartsTheFourDayBoostsOnceADayAndTheyAddToTheAdBoosts()
+        {
+            GameHost.Boot();
+            var data = DataClass.Instance;
+            Assert.Equal(0f, data.GetAtkBoost() + data.GetDefBoost() + data.GetExpBoost() + data.GetMineBoost());
+
+            new PMDayAttCheck().OnEnter();  // as the root FSM's day-check state runs it
+            Assert.Equal(0.1f, data.GetAtkBoost(), 3);
+            Assert.Equal(0.1f, data.GetDefBoost(), 3);
+            Assert.Equal(0.2f, data.GetExpBoost(), 3);
+            Assert.Equal(0.2f, data.GetMineBoost(), 3);
+            double started = TimerBuildRecord.GetTimerRecord("dayBoostMine")._buildStartTime;
+
+            GameHost.Lines("wait 1");
+            new PMDayAttCheck().OnEnter();  // the same day: nothing restarts
+            Assert.Equal(started, TimerBuildRecord.GetTimerRecord("dayBoostMine")._buildStartTime);
+
+            User.adRewardsViewCount.Val = 5;
+            GameHost.Lines("open MenuAdBoost", "wait 0.1");
+            UnityEngine.Object.FindObjectOfType<UIAdBoostDlg>().slots.Single(s => s.boostId == "adRewardBoostMine").ButtonAct_StartBoost();
+            Assert.Equal(0.7f, data.GetMineBoost(), 3);
+            Assert.Contains(";A720", data.MakeMineOptionString());  // the mine pays boosted minutes
+            Assert.Contains(";D1440", data.MakeMineOptionString());
+        }
+    }
+}

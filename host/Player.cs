@@ -40,6 +40,13 @@ namespace Host
             new[] { "GameControl" },
         };
 
+        /// <summary>The root FSM state's custom actions: the day's attendance check and the ad requests.</summary>
+        static readonly string[] RootStateActions =
+        {
+            "HutongGames.PlayMaker.Actions.PMDayAttCheck",
+            "HutongGames.PlayMaker.Actions.PMCallRequestAds",
+        };
+
         public static Assembly Game => typeof(Player).Assembly.GetReferencedAssemblies()
             .Where(a => a.Name == "Game").Select(Assembly.Load).FirstOrDefault() ?? Assembly.Load("Game");
 
@@ -97,6 +104,10 @@ namespace Host
             var entityType = GameType("FsmEntity");
             if (gcType == null || entityType == null) return;
             var root = Resources.Load<GameObject>("fsm/FsmMain");
+            // The root state's custom actions, after its call to FsmMain.DataInit (RootFsmFirstStep).
+            var rootState = root?.GetComponent<PlayMakerFSM>().Fsm.GetState("main");
+            if (rootState != null) rootState.actions = RootStateActions.Select(GameType).Where(t => t != null)
+                .Select(t => (HutongGames.PlayMaker.FsmStateAction)Activator.CreateInstance(t)).ToArray();
             var go = new GameObject("GameControl");
             go.SetActive(false);
             var gc = go.AddComponent(gcType);
@@ -217,6 +228,11 @@ namespace Host
         {
             if (type == typeof(string)) return text;
             if (type.IsEnum) return Enum.Parse(type, text, true);
+            if (type == typeof(Vector3) || type == typeof(Vector2))
+            {
+                float[] v = text.Split(',').Select(x => float.Parse(x, CultureInfo.InvariantCulture)).ToArray();
+                return type == typeof(Vector3) ? (object)new Vector3(v[0], v[1], v.Length > 2 ? v[2] : 0f) : new Vector2(v[0], v[1]);
+            }
             return System.Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
         }
 

@@ -234,17 +234,19 @@ namespace Tests
             Assert.Equal(60f, TimerBuildRecord.GetTimerRecord("miningRes")._buildDurarion);
             User.mineral.Val = mineral.GetCapacity() - 30;
             int gasBefore = User.gas.Val;
+            float perMin = gas.GetMineSpeedPerMin(), day = DataClass.Instance.GetMineBoost();   // the day boost the start began
 
             AwayMinutes(10);
             L("wait 61");
             Assert.Equal(mineral.GetCapacity(), User.mineral.Val);
-            Assert.Equal(gasBefore + Mathf.RoundToInt(gas.GetMineSpeedPerMin() * 10), User.gas.Val);
+            Assert.Equal(gasBefore + Mathf.RoundToInt(perMin * 10) + Mathf.RoundToInt(perMin * 10 * day), User.gas.Val);
             Assert.NotNull(TimerBuildRecord.GetTimerRecord("miningRes"));
 
             // The next period starts when this one is paid: another minute away pays one minute.
+            int gasPaid = User.gas.Val;
             AwayMinutes(1);
             L("wait 61");
-            Assert.Equal(gasBefore + Mathf.RoundToInt(gas.GetMineSpeedPerMin() * 11), User.gas.Val);
+            Assert.Equal(gasPaid + Mathf.RoundToInt(perMin) + Mathf.RoundToInt(perMin * day), User.gas.Val);
             Assert.Contains(string.Format("{0}/{1}", mineral.GetCapacity().longToSimple(true), mineral.GetCapacity().longToSimple(true)),
                 L("open MenuResourceTab", "wait 0.5", "tap UIResourceTab.StateChange", "wait 0.5", "screen"));
         }
@@ -286,9 +288,10 @@ namespace Tests
             Assert.True(bonus > 0);
 
             mineral = User.mineral.Val;
+            float perMin = mine.GetMineSpeedPerMin() * (1 + bonus), day = DataClass.Instance.GetMineBoost();   // the start's day boost
             AwayMinutes(20);
             L("wait 61");
-            Assert.Equal(mineral + Mathf.RoundToInt(mine.GetMineSpeedPerMin() * (1 + bonus) * 20), User.mineral.Val);
+            Assert.Equal(mineral + Mathf.RoundToInt(perMin * 20) + Mathf.RoundToInt(perMin * 20 * day), User.mineral.Val);
             Assert.True(miner.skills[0].levelExp.Exp > 0 || miner.skills[0].levelExp.Level > 0);
         }
     }

@@ -104,8 +104,7 @@ namespace Tests
         [Fact]
         public void J30_TheDayCheckMarksTheFirstDayAndTakingItOnTheAttendanceScreenPaysItsReward()
         {
-            string data = GameHost.Boot();
-            DayCheck();
+            string data = GameHost.Boot();   // the root FSM's day check marked the first day
             string screen = Run("open MenuAttendance", "wait 0.2", "screen");
             Assert.Contains("DAY 1", screen);
             Assert.Contains("x1,000", screen);
@@ -125,8 +124,7 @@ namespace Tests
         [Fact]
         public void J30_EachRewardPaysOnceOnItsDayAndStreaksAndTheWeekCountAsTheDaysPass()
         {
-            GameHost.Boot();
-            DayCheck();
+            GameHost.Boot();                 // the root FSM's day check counted the first day
             new PMDayAttCheck().OnEnter();   // the same day again
             Assert.Equal(1, User.attDailyCount);
             Run("open MenuAttendance", "wait 0.2", "tap GiftAttSlot.ButtonAct_Select", "tap GiftAttSlot.ButtonAct_Select",

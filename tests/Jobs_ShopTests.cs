@@ -156,14 +156,10 @@ namespace Tests
         }
 
         [Fact]
-        public void J28_NoAdIsShownBeforeAdsAreRequestedNorTwiceWithinThirtyMinutes()
+        public void J28_TheStartRequestsTheAdsAndNoAdIsShownTwiceWithinThirtyMinutes()
         {
-            GameHost.Boot();
-            GameHost.Lines("open MenuRewardAdsGem", "tap UIRewardAdsGem.ButtonAct_RewardAds", "wait 0.1");
-            Assert.Equal(300, User.gem.Val);
-            Assert.Equal(0, User.adRewardsViewCount.Val);
-
-            GameHost.Lines("tap AdmobHandler.RequestAllAds", "wait 0.1", "tap UIRewardAdsGem.ButtonAct_RewardAds", "wait 0.1",
+            GameHost.Boot();   // the root FSM's PMCallRequestAds requested them
+            GameHost.Lines("open MenuRewardAdsGem", "tap UIRewardAdsGem.ButtonAct_RewardAds", "wait 0.1",
                 "tap UIRewardAdsGem.ButtonAct_RewardAds", "wait 0.1");
             Assert.Equal(350, User.gem.Val);
             Assert.Equal(1, User.adRewardsViewCount.Val);
@@ -178,13 +174,13 @@ namespace Tests
         {
             GameHost.Boot();
             User.adRewardsViewCount.Val = 4;  // four ads seen earlier
-            GameHost.Lines("tap AdmobHandler.RequestAllAds", "wait 0.1", "open MenuAdBoost", "wait 0.1");
+            GameHost.Lines("open MenuAdBoost", "wait 0.1");
             var slots = UnityEngine.Object.FindObjectOfType<UIAdBoostDlg>().slots;
             AdBoostSlot atk = slots.Single(s => s.boostId == "adRewardBoostAtk"), def = slots.Single(s => s.boostId == "adRewardBoostDef");
             Assert.False(atk.activeBtn.interactable);
             atk.ButtonAct_StartBoost();  // as its button would call it
             Assert.Null(TimerBuildRecord.GetTimerRecord("adRewardBoostAtk"));
-            Assert.Equal(0f, DataClass.Instance.GetAtkBoost());
+            Assert.Equal(0.1f, DataClass.Instance.GetAtkBoost(), 3);   // the start's day boost alone
 
             Assert.Contains("5/5", GameHost.Lines("open MenuRewardAdsGem", "tap UIRewardAdsGem.ButtonAct_RewardAds", "wait 0.1", "screen"));
             Assert.True(atk.activeBtn.interactable);
@@ -192,7 +188,7 @@ namespace Tests
             GameHost.Lines("wait 0.1");
             Assert.Equal(0, User.adRewardsViewCount.Val);
             Assert.Equal(43200f, TimerBuildRecord.GetTimerRecord("adRewardBoostAtk")._buildDurarion);
-            Assert.Equal(0.2f, DataClass.Instance.GetAtkBoost(), 3);
+            Assert.Equal(0.1f + 0.2f, DataClass.Instance.GetAtkBoost(), 3);
 
             User.adRewardsViewCount.Val = 5;
             def.ButtonAct_StartBoost();  // another boost is running
@@ -203,11 +199,8 @@ namespace Tests
         [Fact]
         public void J28_TheDayCheckStartsTheFourDayBoostsOnceADayAndTheyAddToTheAdBoosts()
         {
-            GameHost.Boot();
+            GameHost.Boot();  // the root FSM's day-check state (PMDayAttCheck) has run
             var data = DataClass.Instance;
-            Assert.Equal(0f, data.GetAtkBoost() + data.GetDefBoost() + data.GetExpBoost() + data.GetMineBoost());
-
-            new PMDayAttCheck().OnEnter();  // as the root FSM's day-check state runs it
             Assert.Equal(0.1f, data.GetAtkBoost(), 3);
             Assert.Equal(0.1f, data.GetDefBoost(), 3);
             Assert.Equal(0.2f, data.GetExpBoost(), 3);

@@ -186,7 +186,8 @@ namespace StandIn
             }
         }
 
-        /// <summary>OnApplicationQuit to every active MonoBehaviour; sets QuitRequested.</summary>
+        /// <summary>OnApplicationQuit to every active MonoBehaviour, then the world is torn down as the player
+        /// does on quit (OnDisable, OnDestroy); sets QuitRequested.</summary>
         public static void Quit()
         {
             if (QuitRequested) return;
@@ -197,6 +198,7 @@ namespace StandIn
                 foreach (var c in go.m_Components.ToArray())
                     if (c is MonoBehaviour mb && mb.m_Awoken && !mb.m_Destroyed) Messages.Call(mb, Messages.Kind.OnApplicationQuit);
             }
+            World.DestroySceneObjects(true, true);
         }
 
         /// <summary>Scene root objects in creation order.</summary>

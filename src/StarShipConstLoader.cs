@@ -50,11 +50,10 @@ public class StarShipConstLoader : ConstDataLoader<StarShipConst> {
 
         if (debugModel)
         {
-            // Logs the parts list count and ids, not the starship list.
-            DCLog.Log(gameObject.name + " Load : " + ConstData<PartsConst>.list.Count);
-            for (int ii = 0; ii < ConstData<PartsConst>.list.Count; ++ii)
+            DCLog.Log(gameObject.name + " Load : " + ConstData<StarShipConst>.list.Count);
+            for (int ii = 0; ii < ConstData<StarShipConst>.list.Count; ++ii)
             {
-                DCLog.Log(" --> " + ConstData<PartsConst>.list[ii].id);
+                DCLog.Log(" --> " + ConstData<StarShipConst>.list[ii].id);
             }
         }
 

@@ -110,11 +110,8 @@ public class UIShipUpgrade : MonoBehaviour
 		}
 		else
 		{
-			// The refund is the plain difference of build costs at full weight, while the charge
-			// weighted the source at 0.5. So a cancel returns less than was taken whenever the
-			// source cost is nonzero. For example, target 100 and source 40 gives a charge of 80
-			// and a refund of 60.
-			DCCost[] cost = DCCost.Sub(ConstData<StarShipConst>.dict[tgtShipId].buildCost, ConstData<StarShipConst>.dict[srcShipId].buildCost);
+			// The refund is what was charged: the target's build cost less half the source's.
+			DCCost[] cost = DCCost.Sub(ConstData<StarShipConst>.dict[tgtShipId].buildCost, 1f, ConstData<StarShipConst>.dict[srcShipId].buildCost, 0.5f);
 			userData.AddCost(cost);
 		}
 	}

@@ -165,15 +165,15 @@ namespace Tests
         }
 
         [Fact]
-        public void J13_ACancelledUpgradeRefundsTheFullCostDifferenceNotWhatWasCharged()
+        public void J13_ACancelledUpgradeRefundsWhatWasCharged()
         {
             GameHost.Boot();
             var ship = BuildShipAndOpenHangar();
             User.unlockedItemList.Add("s-laser-02");
             int mineral = Mineral, gas = Gas;
             GameHost.Lines("tap UIShipHangarAdv.ButtonAct_Upgrade", "tap UIShipUpgrade.ButtonAct_Upgrade 0", "tap UIBluePrintSelect.ButtonActSelect 1");
-            // Charged 200-50 / 100-25, refunded 200-100 / 100-50 (ConsoleForTest.cs Callback_Upgrade).
-            Assert.Equal(new[] { mineral - 50, gas - 25 }, new[] { Mineral, Gas });
+            // Charged 200-50 / 100-25, and the same given back.
+            Assert.Equal(new[] { mineral, gas }, new[] { Mineral, Gas });
             Assert.Equal(ShipState.Standby, ship.state);
             Assert.Null(TimerBuildRecord.GetTimerRecord("upgrade-" + ship.shipUId));
 

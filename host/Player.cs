@@ -47,8 +47,7 @@ namespace Host
             "HutongGames.PlayMaker.Actions.PMCallRequestAds",
         };
 
-        public static Assembly Game => typeof(Player).Assembly.GetReferencedAssemblies()
-            .Where(a => a.Name == "Game").Select(Assembly.Load).FirstOrDefault() ?? Assembly.Load("Game");
+        public static Assembly Game => Assembly.Load("Game");
 
         public static Type GameType(string name) => Game.GetType(name) ?? Type.GetType(name + ", Stubs");
 
@@ -70,7 +69,7 @@ namespace Host
             string name = entry[0];
             if (name == "ConstData") { LoadConstData(); return; }
             if (name == "GameControl") { BuildGameControl(); return; }
-            var prefab = Resources.Load<GameObject>(name == "AppData" ? "app/AppData" : "boot/" + name);
+            var prefab = Resources.Load<GameObject>("boot/" + name);
             if (prefab != null)
             {
                 var obj = Object.Instantiate(prefab);
@@ -161,7 +160,7 @@ namespace Host
                         Engine.Step();
                         break;
                     case "tap":
-                        Tap(rest, output);
+                        Tap(rest);
                         Engine.Step();
                         break;
                     case "event":
@@ -203,7 +202,7 @@ namespace Host
         }
 
         /// <summary>Calls METHOD on the newest active component of TYPE, as a button bound to it would.</summary>
-        static void Tap(string rest, TextWriter output)
+        static void Tap(string rest)
         {
             string[] words = rest.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
             int dot = words[0].LastIndexOf('.');

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// The game's tuning values and reward tables, set in its prefab (Resources app/AppData). The
+/// The game's tuning values and reward tables, set in its prefab (Resources boot/AppData). The
 /// first instance is AppData.Instance and lives across scenes.
 /// </summary>
 public class AppData : MonoBehaviour

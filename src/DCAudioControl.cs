@@ -32,7 +32,12 @@ public class DCAudioControl : MonoBehaviour
         if (_audioSource == null || !_audioSource.loop)
         {
             _isPlaying = false;
-            Destroy(gameObject);
+            EndSound();
         }
+    }
+
+    protected virtual void EndSound()
+    {
+        Destroy(gameObject);
     }
 }

@@ -16,22 +16,6 @@ public static class MusicManager
     static float volume = 1f;
 
     /// <summary>
-    /// The track playing now, or null.
-    /// </summary>
-    public static AudioClip clip
-    {
-        get { return currentClip; }
-    }
-
-    /// <summary>
-    /// The volume the music plays at: the last setVolume times masterVolume.
-    /// </summary>
-    public static float currentVolume
-    {
-        get { return volume * masterVolume; }
-    }
-
-    /// <summary>
     /// Switches to newClip; the same track already playing goes on undisturbed, and null stops
     /// the music.
     /// </summary>

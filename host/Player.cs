@@ -55,6 +55,7 @@ namespace Host
         public static void Boot(string dataPath)
         {
             Engine.Reset();
+            s_EventsPrinted = 0;
             if (dataPath != null) Engine.DataPath = Path.GetFullPath(dataPath);
             Directory.CreateDirectory(Engine.DataPath);
             Engine.SceneLoader = BuildScene;
@@ -160,7 +161,7 @@ namespace Host
                         Engine.Step();
                         break;
                     case "tap":
-                        Tap(rest);
+                        Tap(rest, output);
                         Engine.Step();
                         break;
                     case "event":
@@ -198,29 +199,96 @@ namespace Host
                 if (e is TargetInvocationException && e.InnerException != null) e = e.InnerException;
                 output.WriteLine("error: " + line + ": " + e.Message);
             }
+            finally { PrintEvents(output); }
             return true;
         }
 
-        /// <summary>Calls METHOD on the newest active component of TYPE, as a button bound to it would.</summary>
-        static void Tap(string rest)
+        static int s_EventsPrinted;
+
+        /// <summary>Prints each event the game has sent to an FSM since the last line (`event: NAME`).</summary>
+        static void PrintEvents(TextWriter output)
+        {
+            var sent = PlayMakerFSM.SentEvents;
+            if (s_EventsPrinted > sent.Count) s_EventsPrinted = 0;
+            for (; s_EventsPrinted < sent.Count; s_EventsPrinted++) output.WriteLine("event: " + sent[s_EventsPrinted]);
+        }
+
+        /// <summary>A touch on TYPE[#N].METHOD [ARG...]: where some prefab binds a button to TYPE.METHOD, presses an
+        /// active, interactable one bound to it with that argument; else calls the public instance method directly on
+        /// the N-th active component of TYPE in hierarchy order (the newest one without #N) and prints what it returns.</summary>
+        static void Tap(string rest, TextWriter output)
         {
             string[] words = rest.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
             int dot = words[0].LastIndexOf('.');
             string typeName = words[0].Substring(0, dot), methodName = words[0].Substring(dot + 1);
+            int hash = typeName.IndexOf('#'), nth = 0;
+            if (hash >= 0) { nth = int.Parse(typeName.Substring(hash + 1), CultureInfo.InvariantCulture); typeName = typeName.Substring(0, hash); }
             var type = GameType(typeName) ?? throw new ArgumentException("no type " + typeName);
-            var target = Object.FindObjectsOfType(type).OfType<Component>()
-                .OrderByDescending(c => c.GetInstanceID()).FirstOrDefault()
-                ?? throw new InvalidOperationException("no active " + typeName);
             string[] args = words.Skip(1).ToArray();
-            var method = type.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)
+            var method = type.GetMethods(BindingFlags.Instance | BindingFlags.Public)
                 .Where(m => m.Name == methodName && m.GetParameters().Count(p => !p.IsOptional) <= args.Length && m.GetParameters().Length >= args.Length)
                 .OrderBy(m => m.GetParameters().Length).FirstOrDefault()
                 ?? throw new MissingMethodException(typeName, methodName);
+            var active = new List<Component>();
+            foreach (var root in Engine.Roots()) CollectActive(root.transform, type, active);
+            if (nth > active.Count) throw new InvalidOperationException("no active " + typeName + "#" + nth);
+            Component chosen = nth > 0 ? active[nth - 1] : null;
+            if (BoundMethods.Contains(typeName + "." + methodName))
+            {
+                var button = Object.FindObjectsOfType<UnityEngine.UI.Button>()
+                    .Where(b => b.isActiveAndEnabled && b.interactable)
+                    .SelectMany(b => Enumerable.Range(0, b.onClick.GetPersistentEventCount()).Select(i => (b, i)))
+                    .Where(x => x.b.onClick.GetPersistentMethodName(x.i) == methodName
+                        && x.b.onClick.GetPersistentTarget(x.i) is Component c && type.IsInstanceOfType(c) && (chosen == null || c == chosen)
+                        && x.b.onClick.GetPersistentArgument(x.i) == (args.Length > 0 ? string.Join(" ", args) : null))
+                    .OrderByDescending(x => x.b.onClick.GetPersistentTarget(x.i).GetInstanceID())
+                    .Select(x => x.b).FirstOrDefault();
+                if (button == null) { output.WriteLine("no button: " + typeName + "." + methodName); return; }
+                button.onClick.Invoke();
+                return;
+            }
+            var target = chosen ?? active.OrderByDescending(c => c.GetInstanceID()).FirstOrDefault()
+                ?? throw new InvalidOperationException("no active " + typeName);
             var ps = method.GetParameters();
             var values = new object[ps.Length];
             for (int i = 0; i < ps.Length; i++)
                 values[i] = i < args.Length ? Convert(args[i], ps[i].ParameterType) : ps[i].DefaultValue;
-            method.Invoke(method.IsStatic ? null : target, values);
+            object result = method.Invoke(target, values);
+            if (method.ReturnType != typeof(void)) output.WriteLine("-> " + System.Convert.ToString(result, CultureInfo.InvariantCulture));
+        }
+
+        static void CollectActive(Transform t, Type type, List<Component> result)
+        {
+            if (!t.gameObject.activeInHierarchy) return;
+            result.AddRange(t.GetComponents(type));
+            for (int i = 0; i < t.childCount; i++) CollectActive(t.GetChild(i), type, result);
+        }
+
+        static HashSet<string> s_BoundMethods;
+
+        /// <summary>TYPE.METHOD of every button binding in the prefabs under Resources (the scene's inspector onClick lists).</summary>
+        static HashSet<string> BoundMethods
+        {
+            get
+            {
+                if (s_BoundMethods != null) return s_BoundMethods;
+                s_BoundMethods = new HashSet<string>();
+                foreach (var file in Directory.GetFiles(Engine.ResourcesRoot, "*.prefab", SearchOption.AllDirectories))
+                    using (var doc = System.Text.Json.JsonDocument.Parse(File.ReadAllText(file), new System.Text.Json.JsonDocumentOptions { CommentHandling = System.Text.Json.JsonCommentHandling.Skip, AllowTrailingCommas = true }))
+                        CollectBindings(doc.RootElement, s_BoundMethods);
+                return s_BoundMethods;
+            }
+        }
+
+        static void CollectBindings(System.Text.Json.JsonElement el, HashSet<string> result)
+        {
+            if (el.ValueKind == System.Text.Json.JsonValueKind.Array)
+                foreach (var x in el.EnumerateArray()) CollectBindings(x, result);
+            if (el.ValueKind != System.Text.Json.JsonValueKind.Object) return;
+            if (el.TryGetProperty("m_PersistentCalls", out var calls))
+                foreach (var call in calls.EnumerateArray())
+                    result.Add(call.GetProperty("target").GetProperty("type").GetString() + "." + call.GetProperty("method").GetString());
+            foreach (var p in el.EnumerateObject()) CollectBindings(p.Value, result);
         }
 
         static object Convert(string text, Type type)

@@ -16,30 +16,6 @@ namespace Host
 {
     public static class Player
     {
-        /// <summary>The first scene's objects in load order: object name, then its components.
-        /// A Resources prefab at boot/NAME, where there is one, is used instead (inspector values).</summary>
-        static readonly string[][] BootScene =
-        {
-            new[] { "StartFlag", "StartFlag" },
-            new[] { "ConstData" },
-            new[] { "AppData", "AppData" },
-            new[] { "DataClass", "DataClass" },
-            new[] { "SettingData", "SettingData" },
-            new[] { "TimerBuildRecord", "TimerBuildRecord" },
-            new[] { "UIAnchor", "UIAnchor" },
-            new[] { "MenuProvider", "MenuProvider" },
-            new[] { "ToasterMessage", "ToasterMessage" },
-            new[] { "AudioProvider", "AudioProvider" },
-            new[] { "DCResourceProvider", "DCResourceProvider" },
-            new[] { "DCResourceAsync", "DCResourceAsync" },
-            new[] { "GameServiceManager", "GameServiceManager" },
-            new[] { "FirebaseDBManager", "FirebaseDBManager" },
-            new[] { "PurchaseHandler", "PurchaseHandler" },
-            new[] { "AdmobHandler", "AdmobHandler" },
-            new[] { "UnityAdsHandler", "UnityAdsHandler" },
-            new[] { "GameControl" },
-        };
-
         /// <summary>The root FSM state's custom actions: the day's attendance check and the ad requests.</summary>
         static readonly string[] RootStateActions =
         {
@@ -51,7 +27,10 @@ namespace Host
 
         public static Type GameType(string name) => Game.GetType(name) ?? Type.GetType(name + ", Stubs");
 
-        /// <summary>Boots the game into a fresh world: data folder, boot scene, first FSM step.</summary>
+        /// <summary>The scenes in build order: the title (build index 0), then the main scene its start button loads.</summary>
+        static readonly string[] BuildScenes = { "title", "main" };
+
+        /// <summary>Boots the game into a fresh world: data folder, then the first scene, as the player starts it.</summary>
         public static void Boot(string dataPath)
         {
             Engine.Reset();
@@ -59,63 +38,19 @@ namespace Host
             if (dataPath != null) Engine.DataPath = Path.GetFullPath(dataPath);
             Directory.CreateDirectory(Engine.DataPath);
             Engine.SceneLoader = BuildScene;
-            foreach (var entry in BootScene) BuildBootObject(entry);
-            foreach (var root in Engine.Roots().ToList()) root.AddComponent(GameType("DCPersist"));  // the boot scene's objects persist across scene loads
-            RootFsmFirstStep();
+            Engine.SceneNames.Clear();
+            Engine.SceneNames.AddRange(BuildScenes);
+            Assembly.Load("Game");  // the player loads the game's scripts before its first scene
+            Engine.LoadScene(0);
             Engine.Step();
         }
 
-        static void BuildBootObject(string[] entry)
+        /// <summary>The root state's custom actions, after its call to FsmMain.DataInit (RootFsmFirstStep).</summary>
+        static void PrepareRootFsm()
         {
-            string name = entry[0];
-            if (name == "ConstData") { LoadConstData(); return; }
-            if (name == "GameControl") { BuildGameControl(); return; }
-            var prefab = Resources.Load<GameObject>("boot/" + name);
-            if (prefab != null)
-            {
-                var obj = Object.Instantiate(prefab);
-                obj.name = name;
-                return;
-            }
-            var types = entry.Skip(1).Select(GameType).ToList();
-            if (types.Any(t => t == null)) return;  // not in the build yet
-            var go = new GameObject(name);
-            if (name == "UIAnchor") go.tag = "UIAnchor";
-            foreach (var t in types) go.AddComponent(t);
-        }
-
-        /// <summary>Every const-data loader prefab under Resources/const, as the scene held them.</summary>
-        static void LoadConstData()
-        {
-            string dir = Path.Combine(Engine.ResourcesRoot, "const");
-            if (!Directory.Exists(dir)) return;
-            foreach (var file in Directory.GetFiles(dir, "*.prefab").OrderBy(f => f, StringComparer.Ordinal))
-            {
-                var prefab = Resources.Load<GameObject>("const/" + Path.GetFileNameWithoutExtension(file));
-                if (prefab != null) Object.Instantiate(prefab);
-            }
-        }
-
-        /// <summary>GameControl with its root FsmEntity: an FSM of one state and no transitions (the
-        /// game's FSM graphs are assets that are not in the tree).</summary>
-        static void BuildGameControl()
-        {
-            var gcType = GameType("GameControl");
-            var entityType = GameType("FsmEntity");
-            if (gcType == null || entityType == null) return;
-            var root = Resources.Load<GameObject>("fsm/FsmMain");
-            // The root state's custom actions, after its call to FsmMain.DataInit (RootFsmFirstStep).
-            var rootState = root?.GetComponent<PlayMakerFSM>().Fsm.GetState("main");
+            var rootState = Resources.Load<GameObject>("fsm/FsmMain")?.GetComponent<PlayMakerFSM>().Fsm.GetState("main");
             if (rootState != null) rootState.actions = RootStateActions.Select(GameType).Where(t => t != null)
                 .Select(t => (HutongGames.PlayMaker.FsmStateAction)Activator.CreateInstance(t)).ToArray();
-            var go = new GameObject("GameControl");
-            go.SetActive(false);
-            var gc = go.AddComponent(gcType);
-            var listType = typeof(List<>).MakeGenericType(entityType);
-            var list = (System.Collections.IList)Activator.CreateInstance(listType);
-            if (root != null) list.Add(root.GetComponent(entityType));
-            gcType.GetField("fsmEntityPrefabs").SetValue(gc, list);
-            go.SetActive(true);
         }
 
         /// <summary>The root FSM's first state calls FsmMain.DataInit, as the FSM's call-method action does.</summary>
@@ -135,12 +70,14 @@ namespace Host
             return gcType.GetField("currentFsm").GetValue(gc) as Component;
         }
 
-        /// <summary>Loads a scene other than the boot scene: its objects come from a Resources
-        /// prefab scene/NAME where the project ships one.</summary>
+        /// <summary>Builds a scene's objects from the Resources prefab scene/NAME (a battle map's from scene/battle),
+        /// whose children are the scene's root objects. In the main scene the root FSM then takes its first step.</summary>
         static void BuildScene(string name)
         {
+            if (name == "main") PrepareRootFsm();
             var prefab = Resources.Load<GameObject>("scene/" + (name.StartsWith("map-") ? "battle" : name));
-            if (prefab != null) Object.Instantiate(prefab).name = name;
+            if (prefab != null) Engine.BuildScene(prefab);
+            if (name == "main") RootFsmFirstStep();
         }
 
         /// <summary>Carries out one typed line. Returns false after quit.</summary>

@@ -205,6 +205,7 @@ public class UIPartBuild : MonoBehaviour
 
         ud.itemCountDict[_selectedItemId]--;
         partsDetail.Refresh();
+        DataClass.Instance.SaveUserData();
     }
 
     public void ButtonAct_BuildPart()

@@ -415,6 +415,7 @@ public class UIShipBuildAdv: MonoBehaviour
 			UpdateUI();
 			DataClass.Instance.OnShipUnlockComplete.doAction(GetFilteredList()[_selectNum].id);
 			DCUtility.soundPopAtOrigin("get");
+			DataClass.Instance.SaveUserData();
 		}
 	}
 

@@ -341,6 +341,7 @@ public class UIShipBuildTree : MonoBehaviour {
 			// Other listeners learn of the unlock after this panel has updated itself.
 			DataClass.Instance.OnShipUnlockComplete.doAction(btc.buildTreeList[_currentSelect].myId);
 			DCUtility.soundPopAtOrigin("get");
+			DataClass.Instance.SaveUserData();
 		}
 	}
 	

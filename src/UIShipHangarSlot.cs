@@ -120,7 +120,7 @@ public class UIShipHangarSlot : MonoBehaviour {
 		}
 
 		if(descText != null ){
-			descText.text = _shipConst.shipDesc ;
+			descText.text = Localization.Get(_shipConst.shipDesc) ;
 		}
 
 		if(!_isModelLoaded){

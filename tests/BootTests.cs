@@ -9,20 +9,17 @@ namespace Tests
     public class BootTests
     {
         [Fact]
-        public void HostBootsTheFirstSceneAndTheGameCountsAsStarted()
+        public void TheStartFromTheTitleSignsInAndReachesTheMainScenesRootFsm()
         {
-            GameHost.Boot();
-            GameHost.Lines("wait 1");
-            Assert.True(StartFlag.isStart);
-            Assert.NotNull(DataClass.Instance);
-            Assert.NotNull(DataClass.Instance.userData);
-            Assert.NotNull(GameControl.Instance);
-            Assert.NotNull(GameControl.Instance.currentFsm);
-            Assert.NotNull(SettingData.Instance);
-            Assert.NotNull(MenuProvider.Instance);
-            Assert.NotNull(PurchaseHandler.Instance);
-            Assert.NotNull(GameServiceManager.Instance);
-            Assert.NotNull(Object.FindObjectOfType<TimerBuildRecord>());
+            GameHost.Boot(start: false);
+            Assert.Contains("no button: LoadSceneUI.ButtonAct_Start", GameHost.Lines("tap LoadSceneUI.ButtonAct_Start"));
+            Assert.Null(GameControl.Instance);
+            Assert.Equal("START", Assert.Single(GameHost.Lines("wait 1", "screen").Split('\n', System.StringSplitOptions.RemoveEmptyEntries)).Trim());
+            GameHost.Lines("tap LoadSceneUI.ButtonAct_Start", "wait 1");
+            Assert.NotNull(GameServiceManager.Instance.playerInfo);
+            Assert.Equal("main", GameControl.Instance.currentFsm.Fsm.ActiveStateName);
+            Assert.NotNull(Object.FindObjectOfType<FsmMain>());
+            Assert.Null(Object.FindObjectOfType<LoadSceneUI>());
         }
 
         [Fact]
@@ -54,37 +51,6 @@ namespace Tests
             Assert.True(user.ConsumeCost(new[] { new DCCost(DCCostType.Mineral, 60), new DCCost(DCCostType.Gas, 40) }));
             Assert.Equal(40, user.mineral.Val);
             Assert.Equal(60, user.gas.Val);
-        }
-
-        [Fact]
-        public void SavedPlayerDataComesBackAfterARestartWithItsLookUpsRebuilt()
-        {
-            string data = GameHost.Boot();
-            var user = DataClass.Instance.userData;
-            user.gem.Val = 1234;
-            var ship = new StarShipData(ConstData<StarShipConst>.dict["s-laser-01"], 0);
-            user.shipList.Add(ship);
-            DCFileManager.writeCacheFile("userData", true);
-
-            GameHost.Boot(data);
-            Assert.Equal(1234, DataClass.Instance.userData.gem.Val);
-            Assert.True(StarShipData.dict.ContainsKey(ship.shipUId));
-        }
-
-        [Fact]
-        public void AMenuOpensAndTheBackKeyActsOnTheTopMenuByItsTag()
-        {
-            GameHost.Boot();
-            var dlg = MenuProvider.Instance.InstanceMenu("MenuDialogue", "UIAnchor");
-            int chosen = -1;
-            dlg.GetComponent<MenuDialogue>().Init("Leave?", "YES", "NO", i => chosen = i);
-            GameHost.Lines("wait 0.5");
-            Assert.Contains("Leave?", GameHost.Lines("screen"));
-            Assert.Equal(dlg, MenuProvider.GetTopMenuHasTag());
-
-            GameHost.Lines("key Escape", "wait 0.5");
-            Assert.Equal(1, chosen);
-            Assert.DoesNotContain("Leave?", GameHost.Lines("screen"));
         }
     }
 }

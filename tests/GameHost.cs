@@ -9,16 +9,20 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Boots the game through the host's own code into a fresh data folder and drives it
-    /// with the host's typed lines.</summary>
+    /// <summary>Boots the game through the host's own code into a fresh data folder, starts it from the
+    /// title, and drives it with the host's typed lines.</summary>
     public static class GameHost
     {
-        public static string Boot(string dataPath = null)
+        /// <summary>Every run begins at the title: the start button turns on, a tap signs in and loads the main scene.</summary>
+        public static readonly string[] TitleStart = { "wait 1", "tap LoadSceneUI.ButtonAct_Start", "wait 1" };
+
+        public static string Boot(string dataPath = null, bool start = true)
         {
             dataPath = dataPath ?? Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
             Engine.LogToConsole = false;
             StaticState.Restore();
             Player.Boot(dataPath);
+            if (start) Lines(TitleStart);
             return dataPath;
         }
 

@@ -145,22 +145,11 @@ namespace Tests
         // ---- J28 reward ads and boosts -------------------------------------------------------
 
         [Fact]
-        public void J28_ARewardAdGives50Gems()
-        {
-            GameHost.Boot();
-            string screen = GameHost.Lines("tap AdmobHandler.RequestAllAds", "wait 0.1", "open MenuRewardAdsGem",
-                "tap UIRewardAdsGem.ButtonAct_RewardAds", "wait 0.1", "screen");
-            Assert.Equal(350, User.gem.Val);
-            Assert.Equal(1, User.adRewardsViewCount.Val);
-            Assert.Contains("Gem + 50", screen);
-        }
-
-        [Fact]
         public void J28_TheStartRequestsTheAdsAndNoAdIsShownTwiceWithinThirtyMinutes()
         {
             GameHost.Boot();   // the root FSM's PMCallRequestAds requested them
-            GameHost.Lines("open MenuRewardAdsGem", "tap UIRewardAdsGem.ButtonAct_RewardAds", "wait 0.1",
-                "tap UIRewardAdsGem.ButtonAct_RewardAds", "wait 0.1");
+            Assert.Contains("Gem + 50", GameHost.Lines("open MenuRewardAdsGem", "tap UIRewardAdsGem.ButtonAct_RewardAds", "wait 0.1",
+                "tap UIRewardAdsGem.ButtonAct_RewardAds", "wait 0.1", "screen"));
             Assert.Equal(350, User.gem.Val);
             Assert.Equal(1, User.adRewardsViewCount.Val);
 

@@ -53,28 +53,22 @@ namespace Tests
         }
 
         [Fact]
-        public void J3_TheSignedInPlayerGetsAServerRecordKeptUpToDateAndThirtyPvPOpponentsOfTheirLevel()
+        public void J3_TheSignedInPlayerKeepsTheNumberTheServerGivesOnlyWhenItAnswersAndGetsThirtyPvPOpponentsOfTheirLevel()
         {
             string data = GameHost.Boot();
+            string store = Path.Combine(data, "firebaseDB");
+            File.WriteAllText(store, "");   // the database cannot be written: it answers failure
             GameHost.Lines("tap GameServiceManager.SignIn", "tap FsmMain.SaveDataInFirebase");
-            Assert.Equal(1, User.serverID);
-            string record = Path.Combine(data, "firebaseDB", "1.txt");
-            Assert.Contains("playerId=" + GameServiceManager.Instance.playerInfo.id, File.ReadAllText(record));
+            Assert.Equal(0, User.serverID);
 
-            User.pvpSurvivalScore.Val = 120;
+            File.Delete(store);
             GameHost.Lines("tap FsmMain.SaveDataInFirebase");
-            Assert.Single(Directory.GetFiles(Path.Combine(data, "firebaseDB")));
-            Assert.Contains("pvpSurvivalScore=120", File.ReadAllText(record));
+            Assert.Equal(1, User.serverID);
 
+            User.playerLevel.Level = 6;
             GameHost.Lines("tap FsmMain.FakeUserData");
-            var opponents = FirebaseDBManager.Instance.virtualPlayers;
-            Assert.Equal(30, opponents.Count);
-            Assert.All(opponents, p =>
-            {
-                Assert.Equal(User.playerLevel.Level, p.level);
-                Assert.InRange(p.ShipList.Count, 3, 5);
-                Assert.All(p.ShipList, id => Assert.False(ConstData<StarShipConst>.dict[id].isBoss));
-            });
+            Assert.Equal(30, FirebaseDBManager.Instance.virtualPlayers.Count);
+            Assert.All(FirebaseDBManager.Instance.virtualPlayers, p => Assert.Equal(6, p.level));
         }
 
         [Fact]

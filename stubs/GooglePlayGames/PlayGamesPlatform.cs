@@ -1,7 +1,8 @@
 // Stand-in for GooglePlayGames.PlayGamesPlatform (Google Play Games plug-in), the Social platform
-// the game activates. Sign-in succeeds as the local player (PlayGamesLocalUser); achievements,
-// increments, scores and the service screens are accepted (callback true, at once) and recorded in
-// UnityEngine.SocialPlatforms.StandInSocial; saved games are files (StandInSavedGameClient).
+// the game activates. Sign-in succeeds as the local player (PlayGamesLocalUser). Signed in,
+// achievements, increments, scores and the service screens are accepted (callback true, at once) and
+// recorded in UnityEngine.SocialPlatforms.StandInSocial; signed out, as the plug-in, they fail
+// (callback false) and record nothing. Saved games are files (StandInSavedGameClient).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -68,6 +69,7 @@ namespace GooglePlayGames
 
         public void ReportProgress(string achievementID, double progress, Action<bool> callback)
         {
+            if (!authenticated) { if (callback != null) callback(false); return; }
             double before;
             if (!StandInSocial.Achievements.TryGetValue(achievementID, out before) || progress > before)
                 StandInSocial.Achievements[achievementID] = progress;
@@ -76,6 +78,7 @@ namespace GooglePlayGames
 
         public void IncrementAchievement(string achievementID, int steps, Action<bool> callback)
         {
+            if (!authenticated) { if (callback != null) callback(false); return; }
             int before;
             StandInSocial.AchievementSteps.TryGetValue(achievementID, out before);
             StandInSocial.AchievementSteps[achievementID] = before + steps;
@@ -84,6 +87,7 @@ namespace GooglePlayGames
 
         public void ReportScore(long score, string board, Action<bool> callback)
         {
+            if (!authenticated) { if (callback != null) callback(false); return; }
             StandInSocial.Scores.Add(new KeyValuePair<string, long>(board, score));
             if (callback != null) callback(true);
         }
@@ -111,17 +115,17 @@ namespace GooglePlayGames
 
         public void ShowAchievementsUI()
         {
-            StandInSocial.ShownUI.Add("achievements");
+            if (authenticated) StandInSocial.ShownUI.Add("achievements");
         }
 
         public void ShowLeaderboardUI()
         {
-            StandInSocial.ShownUI.Add("leaderboards");
+            if (authenticated) StandInSocial.ShownUI.Add("leaderboards");
         }
 
         public void ShowLeaderboardUI(string leaderboardId)
         {
-            StandInSocial.ShownUI.Add("leaderboard:" + leaderboardId);
+            if (authenticated) StandInSocial.ShownUI.Add("leaderboard:" + leaderboardId);
         }
     }
 }

@@ -77,6 +77,20 @@ namespace StandIn
             return ctx.Map.TryGetValue(original, out var result) ? result : root;
         }
 
+        /// <summary>Builds a scene from its asset: the asset's children become the scene's root objects, cloned as one
+        /// tree (references between them remapped), then woken in order.</summary>
+        internal static void InstantiateScene(GameObject scene)
+        {
+            var ctx = new Context();
+            var container = CloneTree(scene, null, ctx);
+            foreach (var (src, dst) in ctx.Pairs) CopyComponent(src, dst, ctx);
+            var roots = container.m_Transform.m_Children.ToArray();
+            container.m_Transform.m_Children.Clear();
+            foreach (var r in roots) r.m_Parent = null;
+            foreach (var g in ctx.Order) if (g != container) World.RegisterSceneObject(g);
+            foreach (var r in roots) World.RefreshTree(r.m_GameObject);
+        }
+
         static GameObject CloneTree(GameObject src, Transform parentClone, Context ctx)
         {
             var go = new GameObject(src.name, true);

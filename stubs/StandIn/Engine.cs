@@ -69,20 +69,27 @@ namespace StandIn
         /// OnFrame; LateUpdate; WaitForEndOfFrame; destroys.</summary>
         public static void Step(float dt = 1f / 30f)
         {
-            if (dt < 0f) dt = 0f;
+            Step((double)dt);
+        }
+
+        static void Step(double dt)
+        {
+            if (dt < 0.0) dt = 0.0;
             Time.s_FrameCount++;
-            Time.s_UnscaledDeltaTime = dt;
-            Time.s_DeltaTime = dt * Time.s_TimeScale;
-            Time.s_Time += Time.s_DeltaTime;
-            Time.s_UnscaledTime += dt;
-            Time.s_Realtime += dt;
+            Time.s_UnscaledDeltaTime = (float)dt;
+            Time.s_DeltaTime = (float)(dt * Time.s_TimeScale);
+            Time.d_Time += dt * Time.s_TimeScale;
+            Time.d_UnscaledTime += dt;
+            Time.s_Time = (float)Time.d_Time;
+            Time.s_UnscaledTime = Time.s_Realtime = (float)Time.d_UnscaledTime;
             Time.s_SmoothDeltaTime = Time.s_FrameCount == 1 ? Time.s_DeltaTime : Time.s_SmoothDeltaTime + (Time.s_DeltaTime - Time.s_SmoothDeltaTime) * 0.2f;
 
             RunStarts();
 
-            while (Time.s_FixedTime + Time.s_FixedDeltaTime <= Time.s_Time + 1e-5f)
+            while (Time.d_FixedTime + Time.s_FixedDeltaTime <= Time.d_Time + 1e-5)
             {
-                Time.s_FixedTime += Time.s_FixedDeltaTime;
+                Time.d_FixedTime += Time.s_FixedDeltaTime;
+                Time.s_FixedTime = (float)Time.d_FixedTime;
                 Time.s_InFixedTimeStep = true;
                 try
                 {
@@ -102,13 +109,18 @@ namespace StandIn
             World.FlushDestroys();
         }
 
-        /// <summary>Runs frames of dt until that much unscaled time has passed.</summary>
+        /// <summary>Runs frames of dt, the last one shorter if need be, until exactly that much unscaled time has passed.</summary>
         public static void Run(float seconds, float dt = 1f / 30f)
         {
             if (dt <= 0f) dt = 1f / 30f;
-            int frames = (int)Math.Round(seconds / dt);
-            if (frames < 1 && seconds > 0f) frames = 1;
-            for (int i = 0; i < frames && !QuitRequested; i++) Step(dt);
+            double end = Time.d_UnscaledTime + seconds;
+            while (!QuitRequested)
+            {
+                double left = end - Time.d_UnscaledTime;
+                if (left <= 1e-9) break;
+                if (left <= dt + 1e-6) { Step(left); break; }
+                Step(dt);
+            }
         }
 
         static void RunStarts()
@@ -164,6 +176,9 @@ namespace StandIn
             CurrentScene = name ?? "";
             SceneLoader?.Invoke(name);
         }
+
+        /// <summary>For the SceneLoader: builds a scene from a Resources prefab whose children are the scene's root objects.</summary>
+        public static void BuildScene(GameObject scene) => Cloner.InstantiateScene(scene);
 
         public static void LoadScene(int buildIndex)
         {

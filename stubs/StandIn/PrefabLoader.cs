@@ -88,6 +88,15 @@ namespace StandIn
 
         static GameObject BuildNode(JsonElement node, Transform parent, string defaultName, Context ctx)
         {
+            if (parent != null && Str(node, "prefab") is string nested)
+            {
+                // A prefab instance placed in this one (a scene's const-data loaders, say): a copy of that asset.
+                var asset = ResourceStore.Load(nested, typeof(GameObject)) as GameObject;
+                if (asset == null) { Problem(ctx, "no prefab '" + nested + "'"); return null; }
+                var instance = (GameObject)Cloner.Instantiate(asset, parent, false, null, null);
+                instance.name = Str(node, "name") ?? asset.name;
+                return instance;
+            }
             var go = new GameObject(Str(node, "name") ?? defaultName ?? "GameObject", true);
             if (node.TryGetProperty("tag", out var tag) && tag.ValueKind == JsonValueKind.String) go.tag = tag.GetString();
             if (node.TryGetProperty("layer", out var layer))

@@ -1,9 +1,11 @@
 // Stand-in for UnityEngine.Time: a virtual clock moved only by the frame loop (StandIn.Engine.Step), never the wall clock.
+// The clock is kept in double (d_*) so that many small frames add up exactly; the float s_* fields are its views.
 namespace UnityEngine
 {
     public static class Time
     {
         internal static float s_Time, s_DeltaTime, s_UnscaledTime, s_UnscaledDeltaTime, s_Realtime, s_SmoothDeltaTime, s_FixedTime;
+        internal static double d_Time, d_UnscaledTime, d_FixedTime;
         internal static float s_TimeScale = 1f;
         internal static float s_FixedDeltaTime = 0.02f;
         internal static int s_FrameCount;
@@ -32,6 +34,7 @@ namespace UnityEngine
         internal static void ResetClock()
         {
             s_Time = s_DeltaTime = s_UnscaledTime = s_UnscaledDeltaTime = s_Realtime = s_SmoothDeltaTime = s_FixedTime = 0f;
+            d_Time = d_UnscaledTime = d_FixedTime = 0.0;
             s_TimeScale = 1f;
             s_FixedDeltaTime = 0.02f;
             s_FrameCount = 0;

@@ -1,7 +1,10 @@
-// Stand-in engine internals (not Unity API): reads a prefab file (JSON, format in CONTRACT.md) into an asset
-// GameObject tree that is not in the scene and gets no messages. Component types are found by name across the
-// loaded assemblies; field values are numbers, strings, enums by name, vectors/colours as arrays, lists,
-// [Serializable] objects, {"ref": path[, "type": T]} inside the prefab and {"asset": path} for other Resources.
+// Stand-in engine internals (not Unity API): reads a prefab file (JSON, in the format this header describes) into
+// an asset GameObject tree that is not in the scene and gets no messages. A node is {"name", "tag", "layer",
+// "active", "rect", "position", "rotation", "scale", "components": [{"type": T, "enabled", "fields": {...}}], "children"},
+// or {"prefab": path[, "name"]} for a copy of another prefab placed in this one. Component types are found by name
+// across the loaded assemblies; field values are numbers, strings, enums by name, vectors/colours as arrays, lists,
+// [Serializable] objects ({"type": T, ...} for a subclass T of a field's type that has no member "type", as an FSM
+// state's actions), {"ref": path[, "type": T]} inside the prefab and {"asset": path} for other Resources.
 // Serialized fields the file leaves out are filled as Unity's deserialisation would ("" / empty list / new
 // [Serializable] instance); fields of visual types left out get a blank placeholder.
 using System;
@@ -291,10 +294,15 @@ namespace StandIn
                 return list;
             }
 
+            // {"type": T, ...}: an instance of T, a subclass of the declared type (which has no member "type").
+            var sub = el.ValueKind == JsonValueKind.Object && FindField(t, "type") == null && FindProperty(t, "type") == null
+                ? TypeResolver.Find(Str(el, "type")) : null;
+            if (sub != null && sub != t && t.IsAssignableFrom(sub)) t = sub; else sub = null;
             if (el.ValueKind == JsonValueKind.Object && !t.IsInterface && !t.IsAbstract)
             {
                 var obj = Serialization.New(t);
-                ApplyMembers(obj, el, ctx);
+                foreach (var p in el.EnumerateObject())
+                    if (sub == null || p.Name != "type") SetMember(obj, p.Name, p.Value, ctx);
                 if (!Serialization.IsStubType(t)) Serialization.FillDefaults(obj);
                 return obj;
             }

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Resources: serves StandIn.Engine.ResourcesRoot (src/Resources as copied to the output).
-// "<path>.prefab" (JSON, see CONTRACT.md) loads as an asset GameObject, "<path>.asset" (JSON) as a ScriptableObject,
+// "<path>.prefab" (JSON, format in StandIn/PrefabLoader.cs) loads as an asset GameObject, "<path>.asset" (JSON) as a ScriptableObject,
 // any other file as a TextAsset; art types with no file answer a blank placeholder. Assets are cached per path.
 using System;
 using StandIn;

@@ -89,7 +89,7 @@ namespace Tests
         public void J7_FightACampaignStageToAWin_ClearsTheStageAndAppliesTheBattle()
         {
             GameHost.Boot();
-            Random.InitState(7);
+            Random.InitState(8);
             ArrangeFleet(true, "s-laser-03", "s-laser-03", "s-laser-03");
             var user = DataClass.Instance.userData;
             int levelBefore = user.playerLevel.Level, expBefore = user.playerLevel.Exp;

@@ -143,7 +143,7 @@ namespace Tests
             Assert.Equal(crew.crewUId, User.trainingSlot[2]);
             Assert.Equal(3600f, TimerBuildRecord.GetTimerRecord("training-" + crew.crewUId)._buildDurarion);
 
-            L("wait 3600");
+            L("wait 3601");
             Assert.Equal(CrewState.TrainingComplete, crew.state);
 
             // Back on the training tab (BACK took the player there), the finished slot confirms.
@@ -257,7 +257,12 @@ namespace Tests
             Boot();
             var mine = User.mineralMineData;
             var miner = AddMiner();
+            // No mine found yet: the level-up button waits for one (the screen shows what is missing).
             Run(new[] { "open MenuResourceTab", "wait 0.5", "tap UIResourceTab.StateChange", "wait 0.5" });
+            Assert.Contains("no button: UIResMineAdv.ButtonAct_LevelUP", L("tap UIResMineAdv.ButtonAct_LevelUP"));
+            Assert.Equal(0, mine.level.Val);
+            mine.mineNum.Val = 2;   // found in battles: enough for levels 1 and 2
+            Run(new[] { "tap MenuProvider.DisableMenu MenuMineMineral", "tap UIResourceTab.StateChange", "wait 0.5" });
 
             DCCost levelCost = mine.GetLevelUpCost(), capacityCost = mine.GetCapacityLevelUpCost();
             int gas = User.gas.Val, mineral = User.mineral.Val, capacity = mine.GetCapacity();

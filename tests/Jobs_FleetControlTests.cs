@@ -1,6 +1,5 @@
 using System.Globalization;
 using System.Linq;
-using HutongGames.PlayMaker.Actions;
 using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
@@ -8,8 +7,8 @@ using Object = UnityEngine.Object;
 namespace Tests
 {
     /// <summary>Fleet control in battle (J10): the minimap's move and warp, an active skill, the boost
-    /// gauge, hacking a fortress and its loot; then the rules the battles rest on: goal types, damage
-    /// and evasion, defeat. The drill stages (st-drill-*) are short stages of the const data.</summary>
+    /// gauge, hacking a fortress and its loot, on stage 1-1 as the planet wheel offers it (its map holds a
+    /// fortress); then the rules the battles rest on: goal types, damage and evasion, defeat.</summary>
     public class Jobs_FleetControlTests
     {
         static UserData User => DataClass.Instance.userData;
@@ -27,13 +26,16 @@ namespace Tests
             return ship;
         }
 
-        /// <summary>The stage the picker would have set (the drill stages are not on the planet wheel),
-        /// then the campaign FSM's steps up to the goal (team stages create both sides).</summary>
-        static void StartStage(string stageId)
+        /// <summary>Stage 1-1 picked on the wheel (J6), or a stage of the test's own set as the picker sets
+        /// one; then the campaign FSM's steps up to the goal (team stages create both sides).</summary>
+        static void StartStage(StageConst own = null)
         {
-            GameData.currentGalaxyConst = ConstData<GalaxyConst>.dict["galaxy-01"];
-            GameData.currentStageConst = ConstData<StageConst>.dict[stageId];
-            GameData.currentMapConst = ConstData<MapConst>.dict[GameData.currentStageConst.mapID];
+            if (own == null) GameHost.Lines("open MenuPlanetSelect", "tap UIPlanetSelect.ButtonAct_Select 0");
+            else
+            {
+                GameData.currentStageConst = own;
+                GameData.currentMapConst = ConstData<MapConst>.dict[own.mapID];
+            }
             bool team = GameData.currentStageConst.stageType == StageConst.StageType.team;
             GameHost.Lines("tap FsmMain.ShipBonusDataUpdate", "tap FsmMain.SetCampaignEnemyAvgStat", "tap FsmMain.SetCampaignBossAvgStat",
                 "tap GameControl.PushFsmEntity FsmCampaign", "tap FsmCampaign.GameInit", "tap FsmCampaign.GameIntroDlg", "tap FsmCampaign.GameIntro");
@@ -41,6 +43,19 @@ namespace Tests
             else GameHost.Lines("tap FsmCampaign.SurvivalCreate");
             GameHost.Lines("tap FsmCampaign.GameReady", "tap FsmCampaign.BattleStart", "tap FsmCampaign.GameGoalStart");
             Assert.Equal(GameData.BattleState.play, GameData.currentBattleState);
+        }
+
+        /// <summary>A stage of the test's own on stage 1-1's map: one enemy laser ship, the goal and time limit given.</summary>
+        static StageConst OwnStage(StageConst.GoalType goal, float timeLimits, StageConst.StageType type = StageConst.StageType.survival)
+        {
+            var wheel = ConstData<StageConst>.dict["st-01-01"];
+            return new StageConst
+            {
+                id = "st-test", stageName = "st-test", stageType = type, mapID = wheel.mapID, planetSpr = wheel.planetSpr,
+                playerSideFleetNum = 1, enemySideFleetNum = 1, enemyShipIDs = new[] { "s-laser-01" }, spaceFleetInfo = wheel.spaceFleetInfo,
+                goal = new[] { new StageConst.StageGoal { goalType = goal, fieldTime = 300f, targetName = goal == StageConst.GoalType.protect ? "PlayerShip" : "" } },
+                winCondition = wheel.winCondition, timeLimits = timeLimits, scenarioInfo = wheel.scenarioInfo,
+            };
         }
 
         static bool MenuShown(string name) =>
@@ -59,19 +74,19 @@ namespace Tests
         static string Steer(Vector3 p) => string.Format(CultureInfo.InvariantCulture, "tap BattleShipController.SetTarget {0},{1},{2}", p.x, p.y, p.z);
 
         [Fact]
-        public void J10_MoveFromTheMinimap_TheFleetFliesToTheMapPointAndReachesTheWaypoint()
+        public void J10_MoveFromTheMinimap_TheFleetFliesToTheMapPoint()
         {
             GameHost.Boot();
             Random.InitState(10);
             ArrangeShip("s-laser-03");
-            StartStage("st-drill-move");
+            StartStage();
             Vector3 centre = CosmicRuler.Instance.bfArea.myTf.position;
             float before = (GameData.playerFleet.position - centre).magnitude;
             Assert.True(before > 1000);
 
             GameHost.Lines("open MenuFleetControl", "tap UIFleetControl.ButtonAct_Warp");
             Assert.True(MenuShown("MenuMinimap"));
-            Assert.Contains("ST-DRILL-MOVE", GameHost.Lines("screen"));
+            Assert.Contains(Localization.Get("name-st-01-01").ToUpper(), GameHost.Lines("screen"));
             // No point on the map yet: the move button does nothing.
             GameHost.Lines("tap UIMinimap.ButtonAct_Move");
             Assert.True(MenuShown("MenuMinimap"));
@@ -81,9 +96,8 @@ namespace Tests
             Assert.False(MenuShown("MenuMinimap"));
             Assert.Equal(centre, MovePointUpdate.movePointTrans.position);
 
-            // The move goal's waypoint is the centre: flying there clears the goal.
-            Assert.Equal("GOALCLEAR", WaitFor(60, "GOALCLEAR"));
-            Assert.Equal(1, GameData.goalClearLevel);
+            for (int t = 0; t < 60 && (GameData.playerFleet.position - centre).magnitude > 100; t++)
+                GameHost.Lines("wait 1");
             Assert.True((GameData.playerFleet.position - centre).magnitude < 100);
         }
 
@@ -93,15 +107,17 @@ namespace Tests
             GameHost.Boot();
             Random.InitState(10);
             ArrangeShip("s-laser-03");
-            StartStage("st-drill-move");
+            StartStage();
             Vector3 centre = CosmicRuler.Instance.bfArea.myTf.position;
+            // The goal's CONTINUE took the campaign FSM into its battle state, whose PMWarpRechargeActive
+            // turned the recharge on.
+            Assert.Equal("battle", GameControl.Instance.currentFsm.ActiveStateName);
+            Assert.True(GameData.warpData.isEnable);
 
             GameHost.Lines("open MenuFleetControl", "tap UIFleetControl.ButtonAct_Warp", "tap UIMinimap.ButtonAct_Warp");
             Assert.Contains(Localization.Get("warpX"), GameHost.Lines("screen"));
-            Assert.Equal(0f, GameData.warpData.currentGauge);
+            Assert.True(GameData.warpData.currentGauge < 1f);
 
-            // The battle state's PMWarpRechargeActive turns the recharge on (an FSM action: no line).
-            new PMWarpRechargeActive { activeFlag = true }.OnEnter();
             GameHost.Lines("wait 101");
             GameHost.Lines("tap UIMinimap.ButtonAct_Warp");
             Assert.Contains(Localization.Get("warpX3"), GameHost.Lines("screen"));
@@ -116,7 +132,6 @@ namespace Tests
             Assert.False(GameData.isPlayerInWarpAnim);
             Assert.Equal(centre, GameData.playerFleet.position);
             Assert.NotEqual(from, GameData.playerFleet.position);
-            Assert.Equal("GOALCLEAR", WaitFor(1, "GOALCLEAR"));
         }
 
         [Fact]
@@ -125,7 +140,7 @@ namespace Tests
             GameHost.Boot();
             Random.InitState(10);
             ArrangeShip("s-laser-03", thruster: "p-engine-02");
-            StartStage("st-drill-move");
+            StartStage();
 
             // The skill starts cooling down when the button gets it: a tap at once does nothing.
             GameHost.Lines("open MenuFleetControl", "tap UIActiveSkillButton.ButtonAct_Skill");
@@ -149,7 +164,7 @@ namespace Tests
             GameHost.Boot();
             Random.InitState(10);
             ArrangeShip("s-laser-03");
-            StartStage("st-drill-move");
+            StartStage();
             GameHost.Lines("open MenuFleetControl");
             var gauge = BoostGaugeUI.Instance;
             Assert.False(GameData.isBoost);
@@ -186,7 +201,7 @@ namespace Tests
             hacker.onBoardUId = ship.shipUId;
             int mineral = User.mineral.Val;
 
-            StartStage("st-drill-move");
+            StartStage();
             var fortress = Object.FindObjectOfType<FortressManager>();
             Assert.NotNull(fortress);
             GameHost.Lines("open MenuFleetControl", Steer(fortress.transform.position));
@@ -220,7 +235,7 @@ namespace Tests
             GameHost.Boot();
             Random.InitState(4);
             ArrangeShip("s-laser-03", "p-laser-01");
-            StartStage("st-drill-survive");
+            StartStage(OwnStage(StageConst.GoalType.survive, 10f));
             Assert.Contains(Localization.Get("obj-survive"), GameHost.Lines("screen"));
             Assert.Null(WaitFor(9, "GAMECLEAR", "GAMEOVER"));
             Assert.Equal("GAMECLEAR", WaitFor(2, "GAMECLEAR", "GAMEOVER"));
@@ -229,10 +244,22 @@ namespace Tests
             GameHost.Boot();
             Random.InitState(4);
             ArrangeShip("s-laser-03");
-            StartStage("st-drill-destroyAll");
+            StartStage(OwnStage(StageConst.GoalType.destroyAll, 10f));
             Assert.Equal("GAMEOVER", WaitFor(11, "GAMECLEAR", "GAMEOVER"));
             Assert.True(PlayerFleet.GetCount() > 0);
             Assert.Equal(1, CosmicRuler.Instance.ssMaker.GetShipCountAtTeam(DCTeamType.none));
+        }
+
+        [Fact]
+        public void Goals_Move_IsClearedWhenTheFleetReachesTheWaypoint()
+        {
+            GameHost.Boot();
+            Random.InitState(10);
+            ArrangeShip("s-laser-03");
+            StartStage(OwnStage(StageConst.GoalType.move, 0f));
+            GameHost.Lines(Steer(CosmicRuler.Instance.bfArea.myTf.position));
+            Assert.Equal("GOALCLEAR", WaitFor(60, "GOALCLEAR"));
+            Assert.Equal(1, GameData.goalClearLevel);
         }
 
         [Fact]
@@ -242,7 +269,7 @@ namespace Tests
             Random.InitState(7);
             ArrangeShip("s-laser-03", "p-laser-01");
             ArrangeShip("s-laser-03", "p-laser-01");
-            StartStage("st-drill-protect");
+            StartStage(OwnStage(StageConst.GoalType.protect, 0f, StageConst.StageType.team));
             Assert.Contains(Localization.Get("obj-defenseBase"), GameHost.Lines("screen"));
             Assert.Equal(GameData.playerFleet, CosmicRuler.Instance.GetGoalTarget());
             Assert.Equal(DCTeamType.alliance, PlayerFleet.teamType);
@@ -261,7 +288,7 @@ namespace Tests
             GameHost.Boot();
             Random.InitState(3);
             ArrangeShip("s-laser-03", addon: "p-shield-01");
-            StartStage("st-drill-move");
+            StartStage();
             var ship = PlayerFleet.GetTypeFleetShip<SpaceShipDamage>(0);
             var states = new System.Collections.Generic.List<int>();
             ship.stateChanged += states.Add;

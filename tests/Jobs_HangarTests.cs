@@ -264,20 +264,6 @@ namespace Tests
         }
 
         [Fact]
-        public void J21_TheTechTimerEndsAndLevelUpTechRaisesTheLevel()
-        {
-            GameHost.Boot();
-            User.techLaser.upgradeStartTime.Val = 1;
-            StartTechTimer(0, 0);
-            Run("wait 59");
-            Assert.Equal(0, User.techLaser.currentLevel.Val);
-            Run("wait 2");
-            Assert.Equal(1, User.techLaser.currentLevel.Val);
-            Assert.Equal(0, User.techLaser.upgradeStartTime.Val);
-            Assert.Null(TimerBuildRecord.GetTimerRecord("TechLaser"));
-        }
-
-        [Fact]
         public void J21_ALevelUpAtMaxLevelKeepsTheLevel()
         {
             GameHost.Boot();

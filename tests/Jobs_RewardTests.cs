@@ -22,8 +22,7 @@ namespace Tests
             return output;
         }
 
-        /// <summary>One of several slots on screen: `tap` reaches only the newest, so a test presses
-        /// another one's button by calling what the button calls.</summary>
+        /// <summary>One of several slots on screen, found by its data (`tap TYPE#N` reaches it by its place).</summary>
         static T Slot<T>(Func<T, bool> match) where T : Component
         {
             return UnityEngine.Object.FindObjectsOfType<T>().Single(match);
@@ -86,9 +85,9 @@ namespace Tests
 
             RefillCrewMarket();
             Run("tap MenuProvider.DisableMenu MenuMissionList", OpenMissions, "wait 0.5");
-            Mission("daymd-006").ButtonAct_getReward();
-            Run("wait 0.2", "tap MenuDialogueGift.ButtonAct_Close", "tap MissionSlot.ButtonAct_getReward", "wait 0.2",
-                "tap MenuDialogueGift.ButtonAct_Close", "tap MissionSlot.ButtonAct_getReward", "wait 0.2");
+            Run("tap MissionSlot#3.ButtonAct_getReward", "wait 0.2", "tap MenuDialogueGift.ButtonAct_Close");   // daymd-006, the third slot
+            Assert.Contains("no button", Run("tap MissionSlot#3.ButtonAct_getReward"));   // claimed: it shows DONE
+            Run("tap MissionSlot.ButtonAct_getReward", "wait 0.2", "tap MenuDialogueGift.ButtonAct_Close", "tap MissionSlot.ButtonAct_getReward", "wait 0.2");
             Assert.Equal(5000 + 1000, User.mineral.Val);
             Assert.Equal(320, User.gem.Val);
             Assert.Equal("1/3", Mission("md-006").missionGoal.text);
@@ -160,9 +159,9 @@ namespace Tests
             Run("open MenuCrewTab", "wait 0.5");
             Assert.True(Shown("tip-crew"));
             Assert.Equal(1, FlagData.GetFlag("crew"));
-            // As the tip's flow and the FSM's BACK close them.
-            MenuProvider.Instance.CloseMenu("tip-crew");
-            MenuProvider.Instance.CloseMenu("MenuCrewTab");
+            Run("key Escape");   // the back key closes the tip (its MenuAnimator's BackEvent)
+            Assert.False(Shown("tip-crew"));
+            MenuProvider.Instance.CloseMenu("MenuCrewTab");   // as the FSM's BACK closes it
             Run("wait 0.5", "open MenuCrewTab", "wait 0.5");
             Assert.False(Shown("tip-crew"));
             MenuProvider.Instance.CloseMenu("MenuCrewTab");

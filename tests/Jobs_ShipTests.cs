@@ -107,9 +107,23 @@ namespace Tests
 
             GameHost.Lines("tap UIShipBuildAdv.ButtonAct_Build");
             GameHost.Lines(StartBuild);
-            GameHost.Lines("tap UIShipBuildAdv.ButtonAct_Build", "tap UIShipBuildDialogue.ButtonActSelect 0");
+            // A type already building shows its timer and SKIP, not BUILD.
+            Assert.Contains("no button: UIShipBuildAdv.ButtonAct_Build", GameHost.Lines("tap UIShipBuildAdv.ButtonAct_Build"));
             Assert.Equal(900, Mineral);
             Assert.Single(User.shipList);
+        }
+
+        [Fact]
+        public void J11_ALockedShipShowsUnlockNotBuild_SoATapOnBuildIsRefusedAndTakesNothing()
+        {
+            GameHost.Boot();
+            string screen = GameHost.Lines("open MenuShipBuild", "screen");
+            Assert.Contains("UNLOCK", screen);
+            Assert.DoesNotContain("BUILD", screen);
+            Assert.Contains("no button: UIShipBuildAdv.ButtonAct_Build", GameHost.Lines("tap UIShipBuildAdv.ButtonAct_Build", "wait 0.5"));
+            Assert.Null(UnityEngine.Object.FindObjectOfType<UIShipBuildDialogue>());
+            Assert.Equal(new[] { 5000, 2000 }, new[] { Mineral, Gas });
+            Assert.Empty(User.shipList);
         }
 
         [Fact]
@@ -121,9 +135,14 @@ namespace Tests
             GameHost.Lines("tap MenuDialogueCost.ButtonActSelect 0");
             Assert.Contains("s-laser-01", User.unlockedItemList);
             Assert.Equal(4950, Mineral);
+            // Unlocked, it shows BUILD: a second unlock is not offered.
+            Assert.Contains("no button", GameHost.Lines("tap UIShipBuildAdv.ButtonAct_Unlock"));
 
             GameHost.Lines("open MenuPartBuild", "tap UIPartBuild.SelectParts p-laser-01", "tap UIPartBuild.ButtonAct_UnlockItem");
             Assert.Contains("p-laser-01", User.unlockedItemList);
+            // The unlock closes its view; an unlocked part opens the detail, which has no UNLOCK.
+            Assert.Contains("no button", GameHost.Lines("tap UIPartBuild.ButtonAct_UnlockItem", "tap UIPartBuild.SelectParts p-laser-01",
+                "tap UIPartBuild.ButtonAct_UnlockItem"));
             Assert.Equal(4910, Mineral);
         }
 

@@ -63,8 +63,11 @@ namespace Tests
             Assert.Equal(100, User.gem.Val);
             Assert.Equal(3500, User.gas.Val);
 
-            string screen = GameHost.Lines("tap UICredit.ButtonAct_Gas 1", "tap MenuDialogue.ButtonActSelect 0", "wait 0.3", "screen");
-            Assert.Equal(100, User.gem.Val);
+            // 3500 + 4500 is over the 5000 gas capacity: that pack's button is off.
+            Assert.Contains("no button: UICredit.ButtonAct_Gas", GameHost.Lines("tap UICredit.ButtonAct_Gas 1"));
+            User.gem.Val = 99;
+            string screen = GameHost.Lines("tap UICredit.ButtonAct_Gas 0", "tap MenuDialogue.ButtonActSelect 0", "wait 0.3", "screen");
+            Assert.Equal(99, User.gem.Val);
             Assert.Equal(3500, User.gas.Val);
             Assert.Contains("NOT ENOUGH GEMS. GO TO THE SHOP?", screen);
             UICreditTab.currentTabNum = 2;
@@ -79,7 +82,11 @@ namespace Tests
         public void J27_NoPackageIsGrantedUnpaidNorPaidSinceReceiptValidationRefusesEveryPurchase()
         {
             GameHost.Boot();
-            GameHost.Lines("open MenuPackage", "wait 0.3");
+            // Below level 10 a pack shows LOCKED, not BUY.
+            Assert.Contains("no button: UIPackageMinePack.ButtonAct_PurchaseItem",
+                GameHost.Lines("open MenuPackage", "wait 0.3", "tap UIPackageMinePack.ButtonAct_PurchaseItem"));
+            User.playerLevel.Level = 10;
+            GameHost.Lines("tap MenuProvider.CloseMenu MenuPackage", "wait 0.3", "open MenuPackage", "wait 0.3");
             foreach (bool paid in new[] { false, true })
             {
                 StandInStore.Paid = paid;
@@ -97,6 +104,7 @@ namespace Tests
         public void J27_ARefusedPaidPackKeepsItsReceiptSoTheNextReceiptSyncMarksItOwnedAndGetDeliversTheChainedRewards()
         {
             GameHost.Boot();
+            User.playerLevel.Level = 10;   // the pack's BUY shows from level 10
             GameHost.Lines("open MenuPackage", "wait 0.3");
             StandInStore.Paid = true;
             GameHost.Lines("tap UIPackageMinePack.ButtonAct_PurchaseItem", "tap MenuDialogue.ButtonActSelect 0", "wait 0.3");
@@ -104,6 +112,7 @@ namespace Tests
 
             GameHost.Lines("tap PurchaseHandler.CheckNonConsumable");  // as a cloud load runs it
             Assert.Equal(1, User.GetFlag("minePack"));
+            GameHost.Lines("tap MenuProvider.CloseMenu MenuPackage", "wait 0.3", "open MenuPackage", "wait 0.3");   // now it shows GET
             int mineral = User.mineralMineData.mineNum.Val, gas = User.gasMineData.mineNum.Val;
             string screen = GameHost.Lines("tap UIPackageMinePack.ButtonAct_Get", "wait 0.3", "screen");
             Assert.Equal(800, User.gem.Val);
@@ -122,11 +131,13 @@ namespace Tests
         public void J27_GrowthRewardsOpenByLevelTierAndAClaimedTierShowsDone()
         {
             GameHost.Boot();
-            StandInStore.Paid = true;
-            GameHost.Lines("open MenuPackage", "wait 0.3", "tap UIPackageGrowth.ButtonAct_PurchaseItem", "tap MenuDialogue.ButtonActSelect 0",
-                "tap PurchaseHandler.CheckNonConsumable");
-            Assert.Equal(1, User.GetFlag("growthPack"));
             User.playerLevel.Level = 9;  // zero-based: level 10
+            // Not bought: every tier shows LOCKED.
+            Assert.Contains("no button: UIPackageGrowth.ButtonAct_GetReward",
+                GameHost.Lines("open MenuPackage", "wait 0.3", "tap UIPackageGrowth.ButtonAct_GetReward 5"));
+            StandInStore.Paid = true;
+            GameHost.Lines("tap UIPackageGrowth.ButtonAct_PurchaseItem", "tap MenuDialogue.ButtonActSelect 0", "tap PurchaseHandler.CheckNonConsumable");
+            Assert.Equal(1, User.GetFlag("growthPack"));
             string screen = GameHost.Lines("tap MenuProvider.CloseMenu MenuPackage", "wait 0.3", "open MenuPackage", "wait 0.3", "screen");
             Assert.Contains("LV5 GET", screen);
             Assert.Contains("LV10 GET", screen);
@@ -136,6 +147,7 @@ namespace Tests
             Assert.Equal(2, User.bluePrintA.Val);
             Assert.Equal(1, User.GetFlag("growthRewardGet5"));
             Assert.Contains("LV5 DONE", GameHost.Lines("tap MenuDialoguePackageBPrint.ButtonActSelect 0", "screen"));
+            Assert.Contains("no button", GameHost.Lines("tap UIPackageGrowth.ButtonAct_GetReward 5"));
             int mineral = User.mineralMineData.mineNum.Val;
             GameHost.Lines("tap UIPackageGrowth.ButtonAct_GetReward 10", "wait 0.3");
             Assert.Equal(mineral + 1, User.mineralMineData.mineNum.Val);

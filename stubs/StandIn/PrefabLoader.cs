@@ -1,7 +1,7 @@
 // Stand-in engine internals (not Unity API): reads a prefab file (JSON, in the format this header describes) into
 // an asset GameObject tree that is not in the scene and gets no messages. A node is {"name", "tag", "layer",
 // "active", "rect", "position", "rotation", "scale", "components": [{"type": T, "enabled", "fields": {...}}], "children"},
-// or {"prefab": path[, "name"]} for a copy of another prefab placed in this one. Component types are found by name
+// or {"prefab": path[, "name", "active"]} for a copy of another prefab placed in this one. Component types are found by name
 // across the loaded assemblies; field values are numbers, strings, enums by name, vectors/colours as arrays, lists,
 // [Serializable] objects ({"type": T, ...} for a subclass T of a field's type that has no member "type", as an FSM
 // state's actions), {"ref": path[, "type": T]} inside the prefab and {"asset": path} for other Resources.
@@ -98,6 +98,7 @@ namespace StandIn
                 if (asset == null) { Problem(ctx, "no prefab '" + nested + "'"); return null; }
                 var instance = (GameObject)Cloner.Instantiate(asset, parent, false, null, null);
                 instance.name = Str(node, "name") ?? asset.name;
+                if (node.TryGetProperty("active", out var placedActive) && placedActive.ValueKind == JsonValueKind.False) instance.m_ActiveSelf = false;
                 return instance;
             }
             var go = new GameObject(Str(node, "name") ?? defaultName ?? "GameObject", true);

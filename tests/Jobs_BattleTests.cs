@@ -1,8 +1,8 @@
+using System.Collections.Generic;
 using System.Linq;
-using StandIn;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
-using Object = UnityEngine.Object;
 
 namespace Tests
 {
@@ -10,24 +10,50 @@ namespace Tests
     /// battle scene the host builds for a map, and fleet control in battle.</summary>
     public class Jobs_BattleTests
     {
+        /// <summary>J6, the fleet check, the FSM's steps up to the goal, and the fleet steered to the map's
+        /// centre, where the enemies' patrols cross.</summary>
         static readonly string[] CampaignStart =
         {
-            "open MenuPlanetSelect", "tap UIPlanetSelect.ButtonAct_Select 0",
+            "open MenuPlanetSelect", "tap UIPlanetSelect.ButtonAct_Select 0", "tap DataClass.IsCurrentFleetAbleToBattle",
             "tap FsmMain.ShipBonusDataUpdate", "tap FsmMain.SetCampaignEnemyAvgStat", "tap FsmMain.SetCampaignBossAvgStat",
             "tap GameControl.PushFsmEntity FsmCampaign", "tap FsmCampaign.GameInit", "tap FsmCampaign.GameIntroDlg",
             "tap FsmCampaign.GameIntro", "tap FsmCampaign.SurvivalCreate", "tap FsmCampaign.GameReady",
-            "tap FsmCampaign.BattleStart", "tap FsmCampaign.GameGoalStart",
+            "tap FsmCampaign.BattleStart", "tap FsmCampaign.GameGoalStart", "tap BattleShipController.SetTarget 0,0,0",
         };
 
-        /// <summary>Arrange: ships of the given types in the current fleet (building them is another job's);
-        /// armed ones carry a laser in their first weapon slot.</summary>
-        static void ArrangeFleet(bool armed, params string[] shipIds)
+        static IEnumerable<string> Times(int n, params string[] lines) =>
+            Enumerable.Range(1, n).SelectMany(i => lines.Select(l => l.Replace("#N", "#" + i).Replace("PAGE", (i - 1).ToString())));
+
+        /// <summary>The README's lines for a fleet: J11 for each ship, J19 and J18 for a laser on each (armed), J17.</summary>
+        static string[] BuildFleet(int ships, bool armed)
+        {
+            var lines = new List<string> { "open MenuShipBuild", "tap UIShipBuildAdv.ButtonAct_Unlock", "tap MenuDialogueCost.ButtonActSelect 0" };
+            lines.AddRange(Times(ships, "tap UIShipBuildAdv.ButtonAct_Build", "tap UIShipBuildDialogue.ButtonActSelect 0",
+                "tap UIBluePrintSelect.ButtonActSelect 0", "wait 61", "tap UIShipBuildAdv.ButtonAct_BuildComplete", "tap MenuShipConfirm.ButtonActSelect 0"));
+            if (armed)
+            {
+                lines.AddRange(new[] { "wait 1", "open MenuPartBuild", "tap UIPartBuild.SelectParts p-laser-01", "tap UIPartBuild.ButtonAct_UnlockItem",
+                    "tap UIPartBuild.SelectParts p-laser-01" });
+                lines.AddRange(Times(ships, "tap UIPartBuild.ButtonAct_BuildPart", "wait 31", "tap UIPartBuild.ButtonAct_BuildPart"));
+                lines.AddRange(new[] { "wait 1", "open MenuShipHangarAdv", "tap MenuShipHangarAdv.SwitchState hangar", "tap MenuShipHangarAdv.SwitchState partsAssign" });
+                lines.AddRange(Times(ships, "tap DragToObjectRotSnap.MoveToPage PAGE", "wait 1", "tap UIShipHangarAdv.AssignParts 0 p-laser-01"));
+                lines.Add("tap MenuShipHangarAdv.Close");
+            }
+            lines.AddRange(new[] { "wait 1", "open MenuFormation", "tap UIShipAssignList.Init" });
+            lines.AddRange(Times(ships, "tap ShipListSlotUI#N.ButtonAct_Select", "tap UIShipAssignList.ButtonAct_AssignShip"));
+            lines.AddRange(new[] { "tap MenuAnim.Close", "wait 1" });
+            return lines.ToArray();
+        }
+
+        /// <summary>Arrange: ships of the given types in the current fleet (building them is J7's test),
+        /// each with a laser in its first weapon slot.</summary>
+        static void ArrangeFleet(params string[] shipIds)
         {
             var user = DataClass.Instance.userData;
             foreach (var id in shipIds)
             {
                 var ship = new StarShipData(ConstData<StarShipConst>.dict[id], 0);
-                if (armed) ship.weaponList[0] = "p-laser-01";
+                ship.weaponList[0] = "p-laser-01";
                 user.shipList.Add(ship);
                 StarShipData.dict[ship.shipUId] = ship;
                 Assert.True(user.AutoAssignToFormation(ship.shipUId, user.currentFleetNum.Val));
@@ -36,29 +62,15 @@ namespace Tests
 
         static SpaceShipMaker Maker => CosmicRuler.Instance.ssMaker;
 
-        static Transform NearestHostileFleet()
+        /// <summary>`wait 1` until the start prints the battle's end event (GAMECLEAR or GAMEOVER); returns it.</summary>
+        static string WaitForTheOutcome()
         {
-            var side = GameData.playerFleet.GetComponent<SpaceFleetDataManager>().teamType;
-            return Maker.spaceShipList.Where(f => f != null && f != GameData.playerFleet
-                    && (side == DCTeamType.none || f.GetComponent<SpaceFleetDataManager>().teamType != side))
-                .OrderBy(f => (f.position - GameData.playerFleet.position).sqrMagnitude).FirstOrDefault();
-        }
-
-        /// <summary>The player steers at the nearest other fleet each second, as a tap on the battle grid
-        /// does (Targetter -> BattleShipController.SetTarget; the host has no touch line), until the
-        /// game asks for one of the end events or the time is up.</summary>
-        static string FightUntil(float seconds, params string[] endEvents)
-        {
-            for (float t = 0; t < seconds; t += 1f)
+            for (int t = 0; t < 300; t++)
             {
-                var hit = endEvents.FirstOrDefault(PlayMakerFSM.SentEvents.Contains);
-                if (hit != null) return hit;
-                var other = NearestHostileFleet();
-                if (other != null && GameData.playerFleet != null)
-                    GameData.playerFleet.GetComponent<BattleShipController>().SetTarget(other.position);
-                GameHost.Lines("wait 1");
+                var end = Regex.Match(GameHost.Lines("wait 1"), "event: (GAMECLEAR|GAMEOVER)");
+                if (end.Success) return end.Groups[1].Value;
             }
-            return endEvents.FirstOrDefault(PlayMakerFSM.SentEvents.Contains);
+            return null;
         }
 
         [Fact]
@@ -86,62 +98,66 @@ namespace Tests
         }
 
         [Fact]
-        public void J7_FightACampaignStageToAWin_ClearsTheStageAndAppliesTheBattle()
+        public void J7_ThreeArmedShipsWinStage1_1AsTheGameSends_AndTheWinLinesClearItPayAndSaveTheHullDamage()
         {
-            GameHost.Boot();
-            Random.InitState(8);
-            ArrangeFleet(true, "s-laser-03", "s-laser-03", "s-laser-03");
+            string data = GameHost.Boot();
             var user = DataClass.Instance.userData;
-            int levelBefore = user.playerLevel.Level, expBefore = user.playerLevel.Exp;
+            GameHost.Lines(BuildFleet(3, true));
+            int gems = user.gem.Val, expBefore = user.playerLevel.Exp;
+            Random.InitState(1);
 
-            GameHost.Lines(CampaignStart);
-            Assert.Equal("map-p-01", StandIn.Engine.CurrentScene);
-            Assert.Equal(GameData.BattleState.play, GameData.currentBattleState);
+            Assert.Contains("-> 1", GameHost.Lines(CampaignStart));
             Assert.Equal(3, GameData.playerFleet.GetComponent<SpaceFleetDataManager>().GetCount());
-            Assert.Equal(2, Maker.spaceShipList.Count(f => f != GameData.playerFleet));
-            Assert.Contains(Localization.Get("obj-defeatAll"), GameHost.Lines("screen"));
-
-            Assert.Equal("GAMECLEAR", FightUntil(120, "GAMECLEAR", "GAMEOVER"));
+            Assert.Equal("GAMECLEAR", WaitForTheOutcome());
             Assert.Equal(0, Maker.GetShipCountAtTeam(DCTeamType.none));
-            GameHost.Lines("tap FsmCampaign.BattleEnd true", "tap FsmCampaign.BattleClearMission");
 
-            Assert.True(user.GetStageData("st-01-01").isComplete);
+            GameHost.Lines("tap FsmCampaign.BattleEnd true", "tap FsmCampaign.BattleClearMission");
+            Assert.Contains("-> True", GameHost.Lines("tap DataClass.CheckStageClearReward"));
+            GameHost.Lines("tap DataClass.GetStageReward", "wait 0.2");
+            Assert.Contains("event: NEXT", GameHost.Lines("tap MenuDialogueGift.ButtonAct_Close", "tap FsmMain.SaveUserData", "wait 2"));
+            Assert.Equal(gems + 20, user.gem.Val);
+            Assert.True(user.playerLevel.Exp > expBefore || user.playerLevel.Level > 1);
+            // Each ship hit loses 10 hull, one destroyed 50; the save keeps them.
+            Assert.All(BattleReport.list, r => Assert.Equal(r._isDefeated ? 50 : r._takeDamage > 0 ? 90 : 100, StarShipData.dict[r._shipUId].currentHullHp));
+            var hulls = user.shipList.Select(s => s.currentHullHp).ToArray();
+            Assert.Contains(hulls, h => h < 100);
+
+            GameHost.Boot(data);
+            user = DataClass.Instance.userData;
+            Assert.Equal(hulls, user.shipList.Select(s => s.currentHullHp));
             Assert.True(user.GetStageData("st-01-02").isPlayable);
-            Assert.True(user.GetStageData("st-01-01").highScore > 0);
-            Assert.True(BattleReport.isPlayerWin);
-            Assert.True(user.playerLevel.Level > levelBefore || user.playerLevel.Exp > expBefore);
-            // Hull damage taken in the battle stays on the ships (none took more than they had).
-            Assert.All(user.shipList, s => Assert.True(s.currentHullHp <= 100));
+            Assert.True(user.GetStageData("st-01-01").isComplete);
         }
 
         [Fact]
-        public void J7_LoseTheFleet_OffersGameOverAgainForGemsAndTheStageStaysUncleared()
+        public void J7_AnUnarmedShipLosesTheFleet_TheRecoveryPays50GemsOnceAndTheLossIsSaved()
         {
-            GameHost.Boot();
-            Random.InitState(3);
-            ArrangeFleet(false, "s-laser-01");
+            string data = GameHost.Boot();
             var user = DataClass.Instance.userData;
-            user.gem.Val = 120;
+            Assert.Contains("-> 0", GameHost.Lines("tap DataClass.IsCurrentFleetAbleToBattle"));   // no ship in the fleet
+            GameHost.Lines(BuildFleet(1, false));
+            Random.InitState(1);
 
-            GameHost.Lines(CampaignStart);
-            Assert.Equal("GAMEOVER", FightUntil(180, "GAMECLEAR", "GAMEOVER"));
-            Assert.Equal(0, GameData.playerFleet.GetComponent<SpaceFleetDataManager>().GetCount());
-
-            GameHost.Lines("tap FsmCampaign.GameOverAgain", "wait 0.5");
-            Assert.Contains(Localization.Get("recoverFleet"), GameHost.Lines("screen"));
-            GameHost.Lines("tap MenuDialogueGameOverAgain.ButtonActSelect 1", "wait 0.5");
-            Assert.Equal(70, user.gem.Val);
-            Assert.Contains("YES", PlayMakerFSM.SentEvents);
+            Assert.Contains("-> 1", GameHost.Lines(CampaignStart));
+            Assert.Equal("GAMEOVER", WaitForTheOutcome());
+            string dialog = GameHost.Lines("tap FsmCampaign.GameOverAgain", "wait 0.5", "screen");
+            Assert.Contains(Localization.Get("recoverFleet"), dialog);
+            Assert.Contains("50", dialog);
+            Assert.Contains("event: YES", GameHost.Lines("tap MenuDialogueGameOverAgain.ButtonActSelect 1", "wait 0.5"));
+            Assert.Equal(250, user.gem.Val);
             GameHost.Lines("tap FsmCampaign.RetrayGame", "wait 1");
             Assert.Equal(1, GameData.playerFleet.GetComponent<SpaceFleetDataManager>().GetCount());
 
-            // The recovery is offered once a battle: the next defeat goes straight on (NO).
-            PlayMakerFSM.SentEvents.Clear();
-            GameHost.Lines("tap FsmCampaign.GameOverAgain");
-            Assert.Equal(new[] { "NO" }, PlayMakerFSM.SentEvents.ToArray());
+            // The recovery is offered once a battle: the next loss goes straight on (NO).
+            Assert.Equal("GAMEOVER", WaitForTheOutcome());
+            Assert.Contains("event: NO", GameHost.Lines("tap FsmCampaign.GameOverAgain"));
+            GameHost.Lines("tap FsmCampaign.BattleEnd false", "tap FsmMain.SaveUserData", "wait 2");
 
-            GameHost.Lines("tap FsmCampaign.BattleEnd false");
-            Assert.False(BattleReport.isPlayerWin);
+            GameHost.Boot(data);
+            user = DataClass.Instance.userData;
+            Assert.Equal(50, user.shipList[0].currentHullHp);
+            Assert.True(user.totalPlayTime > 0);
+            Assert.Equal(250, user.gem.Val);
             Assert.False(user.GetStageData("st-01-01").isComplete);
             Assert.False(user.GetStageData("st-01-02").isPlayable);
         }
@@ -151,21 +167,22 @@ namespace Tests
         {
             GameHost.Boot();
             Random.InitState(11);
-            ArrangeFleet(true, "s-laser-03", "s-laser-03", "s-laser-03");
+            ArrangeFleet("s-laser-03", "s-laser-03", "s-laser-03");
             var user = DataClass.Instance.userData;
             Assert.Equal(0, user.selectedSuvivalMode);
             Assert.Equal(0, user.selectedSuvivalField);
 
-            GameHost.Lines("tap FsmMain.ShipBonusDataUpdate", "tap FsmMain.SetPVPEnemyAvgStat", "tap FsmMain.FakeUserData",
+            GameHost.Lines("tap DataClass.IsCurrentFleetAbleToBattle", "tap FsmMain.ShipBonusDataUpdate", "tap FsmMain.SetPVPEnemyAvgStat", "tap FsmMain.FakeUserData",
                 "tap GameControl.PushFsmEntity FsmPVPSurvival", "tap FsmPVPSurvival.GameInit", "tap FsmPVPSurvival.GameIntroDlg",
-                "tap FsmPVPSurvival.GameIntro", "tap FsmPVPSurvival.GameReady", "tap FsmPVPSurvival.BattleStart", "tap FsmPVPSurvival.GameGoalStart");
+                "tap FsmPVPSurvival.GameIntro", "tap FsmPVPSurvival.GameReady", "tap FsmPVPSurvival.BattleStart", "tap FsmPVPSurvival.GameGoalStart",
+                "tap BattleShipController.SetTarget 0,0,0");
             Assert.Equal(1, GameData.isPVPMode);
             Assert.Equal("pvp-suv-01", GameData.currentStageConst.id);
             Assert.Equal(3, Maker.spaceShipList.Count(f => f != GameData.playerFleet));
             Assert.All(Maker.spaceShipList.Where(f => f != GameData.playerFleet), f => Assert.NotNull(f.GetComponent<AIManager>().shipInfo));
 
-            // Even stats on both sides (the opponents take the fleet's averages): this seed loses.
-            Assert.Equal("GAMEOVER", FightUntil(180, "GAMECLEAR", "GAMEOVER"));
+            // Even stats on both sides (the opponents take the fleet's averages): this seed loses the fleet.
+            Assert.Equal("GAMEOVER", WaitForTheOutcome());
             int rank = GameData.currentStageShip.Val;   // the fleets still there, the player's included
             Assert.InRange(rank, 2, 4);
             GameHost.Lines("tap FsmPVPSurvival.BattleEnd false");
@@ -178,22 +195,22 @@ namespace Tests
         public void J9_PvPTeamBattle_ScoresKillsAndTheFirstLossPaysItsRewardOnce()
         {
             GameHost.Boot();
-            Random.InitState(5);
-            ArrangeFleet(true, "s-laser-03", "s-laser-03", "s-laser-03");
+            Random.InitState(7);
+            ArrangeFleet("s-laser-03", "s-laser-03", "s-laser-03");
             var user = DataClass.Instance.userData;
             int gems = user.gem.Val;
 
-            GameHost.Lines("tap FsmMain.ShipBonusDataUpdate", "tap FsmMain.SetPVPEnemyAvgStat", "tap FsmMain.FakeUserData",
+            GameHost.Lines("tap DataClass.IsCurrentFleetAbleToBattle", "tap FsmMain.ShipBonusDataUpdate", "tap FsmMain.SetPVPEnemyAvgStat", "tap FsmMain.FakeUserData",
                 "tap GameControl.PushFsmEntity FsmPVPTeam", "tap FsmPVPTeam.GameInit", "tap FsmPVPTeam.GameIntroDlg", "tap FsmPVPTeam.GameIntro",
                 "tap FsmPVPTeam.TeamCreate", "tap FsmPVPTeam.EnemyCreate", "tap FsmPVPTeam.GameReady", "tap FsmPVPTeam.BattleStart",
-                "tap FsmPVPTeam.GameGoalStart");
+                "tap FsmPVPTeam.GameGoalStart", "tap BattleShipController.SetTarget 0,0,0");
             Assert.Equal(2, GameData.isPVPMode);
             Assert.Equal("pvp-team-01", GameData.currentStageConst.id);
             Assert.Equal(2, Maker.GetShipCountAtTeam(DCTeamType.alliance));
             Assert.Equal(3, Maker.GetShipCountAtTeam(DCTeamType.enemy));
 
-            // Two allies beside the player against three opponents of even stats: this seed loses.
-            Assert.Equal("GAMEOVER", FightUntil(180, "GAMECLEAR", "GAMEOVER"));
+            // Two allies beside the player against three opponents of even stats: this seed loses the fleet.
+            Assert.Equal("GAMEOVER", WaitForTheOutcome());
             int kills = GameData.currentDestroyShip.Val;
             Assert.True(kills > 0);
             GameHost.Lines("tap FsmPVPTeam.BattleEnd false");

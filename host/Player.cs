@@ -180,7 +180,7 @@ namespace Host
                         && x.b.onClick.GetPersistentArgument(x.i) == (args.Length > 0 ? string.Join(" ", args) : null))
                     .OrderByDescending(x => x.b.onClick.GetPersistentTarget(x.i).GetInstanceID())
                     .Select(x => x.b).FirstOrDefault();
-                if (button == null) { output.WriteLine("no button: " + typeName + "." + methodName); return; }
+                if (button == null) { output.WriteLine("no button: " + words[0]); return; }
                 button.onClick.Invoke();
                 return;
             }

@@ -240,11 +240,20 @@ namespace Host
             return System.Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
         }
 
-        /// <summary>The texts of the active TextMesh/Text components, in hierarchy order.</summary>
+        /// <summary>The texts of the active TextMesh/Text components, in hierarchy order, then the minimap's points.</summary>
         public static List<string> Screen()
         {
             var result = new List<string>();
             foreach (var root in Engine.Roots()) Collect(root.transform, result);
+            // In a battle, the minimap's tracking points it shows (kind, world position to steer to).
+            if (CosmicRuler.Instance != null)
+                for (int i = 0; i < GameData.CountMapPoint(); i++)
+                {
+                    var point = GameData.GetMapPoint(i);
+                    if (point == null || !point.isVisible) continue;
+                    Vector3 p = point.transform.position;
+                    result.Add(string.Format(CultureInfo.InvariantCulture, "point: {0} {1:0},0,{2:0}", point.pointType, p.x, p.z));
+                }
             return result;
         }
 

@@ -16,13 +16,6 @@ namespace Host
 {
     public static class Player
     {
-        /// <summary>The root FSM state's custom actions: the day's attendance check and the ad requests.</summary>
-        static readonly string[] RootStateActions =
-        {
-            "HutongGames.PlayMaker.Actions.PMDayAttCheck",
-            "HutongGames.PlayMaker.Actions.PMCallRequestAds",
-        };
-
         public static Assembly Game => Assembly.Load("Game");
 
         public static Type GameType(string name) => Game.GetType(name) ?? Type.GetType(name + ", Stubs");
@@ -43,14 +36,6 @@ namespace Host
             Assembly.Load("Game");  // the player loads the game's scripts before its first scene
             Engine.LoadScene(0);
             Engine.Step();
-        }
-
-        /// <summary>The root state's custom actions, after its call to FsmMain.DataInit (RootFsmFirstStep).</summary>
-        static void PrepareRootFsm()
-        {
-            var rootState = Resources.Load<GameObject>("fsm/FsmMain")?.GetComponent<PlayMakerFSM>().Fsm.GetState("main");
-            if (rootState != null) rootState.actions = RootStateActions.Select(GameType).Where(t => t != null)
-                .Select(t => (HutongGames.PlayMaker.FsmStateAction)Activator.CreateInstance(t)).ToArray();
         }
 
         /// <summary>The root FSM's first state calls FsmMain.DataInit, as the FSM's call-method action does.</summary>
@@ -74,7 +59,6 @@ namespace Host
         /// whose children are the scene's root objects. In the main scene the root FSM then takes its first step.</summary>
         static void BuildScene(string name)
         {
-            if (name == "main") PrepareRootFsm();
             var prefab = Resources.Load<GameObject>("scene/" + (name.StartsWith("map-") ? "battle" : name));
             if (prefab != null) Engine.BuildScene(prefab);
             if (name == "main") RootFsmFirstStep();

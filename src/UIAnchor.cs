@@ -3,8 +3,9 @@ using UnityEngine;
 
 /// <summary>
 /// A named parent for UI: menus are placed under the anchor found by GetUIAnchor(name), which is
-/// the object of that name tagged "UIAnchor". screenScale is the size of the screen in UI units,
-/// uiHeight tall and as wide as the screen's aspect makes it.
+/// the object of that name tagged "UIAnchor"; menus a scene places under it are kept as opened.
+/// screenScale is the size of the screen in UI units, uiHeight tall and as wide as the screen's
+/// aspect makes it.
 /// </summary>
 public class UIAnchor : MonoBehaviour
 {
@@ -17,6 +18,12 @@ public class UIAnchor : MonoBehaviour
     {
         anchorDict[gameObject.name] = this;
         UpdateScreenScale();
+        // Menus a scene places under its anchor in advance are in the menu table from the start.
+        for (int i = 0; i < transform.childCount; i++)
+        {
+            Transform menu = transform.GetChild(i);
+            MenuProvider.menuDict[menu.name] = menu;
+        }
     }
 
     void OnDestroy()

@@ -203,13 +203,21 @@ namespace Tests
 
             StartStage();
             var fortress = Object.FindObjectOfType<FortressManager>();
-            Assert.NotNull(fortress);
-            GameHost.Lines("open MenuFleetControl", Steer(fortress.transform.position));
+            Assert.Equal(2, fortress.CheckTryHaking("PlayerShip", DCTeamType.none));   // blocked in its first 30 s
 
-            // In the fortress's zone the hack is blocked while its 30 s protection lasts, then runs.
-            GameHost.Lines("wait 15");
-            Assert.Contains("HACKING BLOCKED", GameHost.Lines("screen"));
-            for (int t = 0; t < 40 && fortress.currentProprietorID != "PlayerShip"; t++)
+            // The minimap shows the fortress once it is in radar range: the fleet flies the map's edge until
+            // `screen` lists it, then is steered there, and hacks it.
+            string fortressAt = null;
+            foreach (var corner in new[] { "2400,0,2400", "-2400,0,2400", "-2400,0,-2400", "2400,0,-2400" })
+            {
+                GameHost.Lines("tap BattleShipController.SetTarget " + corner);
+                for (int t = 0; t < 30 && fortressAt == null; t++)
+                    fortressAt = GameHost.Lines("wait 1", "screen").Split('\n').FirstOrDefault(l => l.StartsWith("point: fortress "));
+                if (fortressAt != null) break;
+            }
+            fortressAt = "tap BattleShipController.SetTarget " + fortressAt.Substring("point: fortress ".Length).Trim();
+            GameHost.Lines("open MenuFleetControl", fortressAt);
+            for (int t = 0; t < 60 && fortress.currentProprietorID != "PlayerShip"; t++)
                 GameHost.Lines("wait 1");
             Assert.Contains("HACKING COMPLETE", GameHost.Lines("screen"));
 
@@ -217,7 +225,7 @@ namespace Tests
             var box = Object.FindObjectOfType<DropBoxContainer>();
             Assert.NotNull(box);
             Assert.Equal(mineral, User.mineral.Val);
-            GameHost.Lines(Steer(box.transform.position));
+            GameHost.Lines(fortressAt);
             for (int t = 0; t < 15 && User.mineral.Val == mineral; t++)
                 GameHost.Lines("wait 1");
             Assert.Equal(mineral + 500, User.mineral.Val);

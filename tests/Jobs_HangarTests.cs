@@ -150,7 +150,7 @@ namespace Tests
             Assert.Equal(1, User.itemCountDict["p-laser-01"]);
 
             Run("tap UIShipHangarAdv.ButtonAct_SwitchFullSlotMode", "tap UIShipHangarAdv.ButtonAct_SwitchFullSlotMode",
-                "tap MenuShipHangarAdv.SwitchState crewAssign", "wait 0.5", "tap UIShipHangarAdv.AssignCrew 0 " + crew.crewUId);
+                "tap MenuShipHangarAdv.SwitchState crewAssign", "wait 0.5", "tap UICrewSlot#1.ButtonAct_Select", "tap UICrewListSub.ButtonAct_AssignCrew");
             Assert.Equal(crew.crewUId, ship.crewList[0]);
             Assert.Equal(CrewState.OnBoard, crew.state);
             Assert.Equal(ship.shipUId, crew.onBoardUId);

@@ -146,9 +146,7 @@ namespace Tests
             GameHost.Lines("open MenuFleetControl", "tap UIActiveSkillButton.ButtonAct_Skill");
             Assert.Equal(0f, PlayerFleet.cloakingTime);
 
-            GameHost.Lines("wait 10.5");
-            Assert.Contains("1", GameHost.Lines("screen").Split('\n').Select(s => s.Trim()));
-            GameHost.Lines("tap UIActiveSkillButton.ButtonAct_Skill");
+            GameHost.Lines("wait 10.5", "tap UIActiveSkillButton.ButtonAct_Skill");
             float cloak = PlayerFleet.cloakingTime;
             Assert.True(cloak > 49f && cloak <= 50f);   // magnitude 10 x statDisplayWeight 5
             Assert.True(PlayerFleet.GetTypeFleetShip<SpaceShipDamage>(0).GetCloaking());

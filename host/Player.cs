@@ -1,6 +1,6 @@
-// The start: plays the part of the Unity player and no more. It builds the boot scene from the
-// game's own components (found by name, as the player finds them in a scene file), runs the frame
-// loop, and carries out typed lines that stand in for the touch screen and the display.
+// The start: plays the part of the Unity player and no more. It builds the scenes from their prefab
+// data under Resources/scene, runs the frame loop, and carries out typed lines that stand in for the
+// touch screen and the display.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -16,9 +16,8 @@ namespace Host
 {
     public static class Player
     {
-        public static Assembly Game => Assembly.Load("Game");
-
-        public static Type GameType(string name) => Game.GetType(name) ?? Type.GetType(name + ", Stubs");
+        /// <summary>A type a line names: the game's, else the stand-ins'.</summary>
+        static Type GameType(string name) => typeof(GameControl).Assembly.GetType(name) ?? Type.GetType(name + ", Stubs");
 
         /// <summary>The scenes in build order: the title (build index 0), then the main scene its start button loads.</summary>
         static readonly string[] BuildScenes = { "title", "main" };
@@ -41,18 +40,7 @@ namespace Host
         /// <summary>The root FSM's first state calls FsmMain.DataInit, as the FSM's call-method action does.</summary>
         static void RootFsmFirstStep()
         {
-            var fsm = CurrentFsm();
-            if (fsm == null) return;
-            var main = fsm.GetComponent(GameType("FsmMain"));
-            main?.GetType().GetMethod("DataInit").Invoke(main, null);
-        }
-
-        public static Component CurrentFsm()
-        {
-            var gcType = GameType("GameControl");
-            var gc = gcType?.GetField("Instance").GetValue(null) as Component;
-            if (gc == null) return null;
-            return gcType.GetField("currentFsm").GetValue(gc) as Component;
+            GameControl.Instance?.currentFsm?.GetComponent<FsmMain>()?.DataInit();
         }
 
         /// <summary>Builds a scene's objects from the Resources prefab scene/NAME (a battle map's from scene/battle),
@@ -76,9 +64,7 @@ namespace Host
                 switch (cmd)
                 {
                     case "open":
-                        var mp = GameType("MenuProvider");
-                        var inst = mp.GetField("Instance", BindingFlags.Public | BindingFlags.Static).GetValue(null);
-                        mp.GetMethod("OpenMenu", new[] { typeof(string) }).Invoke(inst, new object[] { rest });
+                        (MenuProvider.Instance ?? throw new InvalidOperationException("no MenuProvider")).OpenMenu(rest);
                         Engine.Step();
                         break;
                     case "tap":
@@ -86,9 +72,7 @@ namespace Host
                         Engine.Step();
                         break;
                     case "event":
-                        var fsm = CurrentFsm();
-                        if (fsm == null) throw new InvalidOperationException("no current FSM");
-                        fsm.GetType().GetMethod("SendEvent", new[] { typeof(string) }).Invoke(fsm, new object[] { rest });
+                        (GameControl.Instance?.currentFsm ?? throw new InvalidOperationException("no current FSM")).SendEvent(rest);
                         Engine.Step();
                         break;
                     case "key":

@@ -26,12 +26,13 @@ namespace Tests
             return dataPath;
         }
 
-        /// <summary>Runs typed lines; returns what they printed, which holds no `error:` line.</summary>
+        /// <summary>Runs typed lines; returns what they printed, which holds no `error:` or `unknown line`.</summary>
         public static string Lines(params string[] lines)
         {
             var output = new StringWriter();
             foreach (var line in lines) Player.Execute(line, output);
             Assert.DoesNotContain("error:", output.ToString());
+            Assert.DoesNotContain("unknown line", output.ToString());
             return output.ToString();
         }
     }

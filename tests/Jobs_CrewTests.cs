@@ -22,15 +22,7 @@ namespace Tests
             GameHost.Boot();
         }
 
-        /// <summary>Runs typed lines; none of them may fail.</summary>
-        static string L(params string[] lines)
-        {
-            string output = GameHost.Lines(lines);
-            Assert.DoesNotContain("error:", output);
-            return output;
-        }
-
-        static string Run(params string[][] groups) => L(groups.SelectMany(g => g).ToArray());
+        static string Run(params string[][] groups) => GameHost.Lines(groups.SelectMany(g => g).ToArray());
 
         /// <summary>A recruit with the mining skill as main skill, joined as hiring does.</summary>
         static CrewData AddMiner()
@@ -69,7 +61,7 @@ namespace Tests
             Assert.Contains(chosen.GetName().ToUpper(), screen);
 
             int mineral = User.mineral.Val;
-            L("tap UICrewHiring.ButtonAct_HireCrew");
+            GameHost.Lines("tap UICrewHiring.ButtonAct_HireCrew");
             Assert.Equal(mineral - chosen.GetHireCost().amount, User.mineral.Val);
             Assert.Equal(new[] { chosen }, User.crewList);
             Assert.Same(chosen, CrewData.dict[chosen.crewUId]);
@@ -85,14 +77,14 @@ namespace Tests
             var first = User.crewMarketList.ToList();
 
             // While the 12-hour timer runs the free refill does nothing.
-            L("tap UICrewHiring.ButtonAct_Append", "tap UICrewMarketAppend.ButtonAct_Append", "wait 0.5");
+            GameHost.Lines("tap UICrewHiring.ButtonAct_Append", "tap UICrewMarketAppend.ButtonAct_Append", "wait 0.5");
             Assert.Equal(first, User.crewMarketList);
 
             // S-grade refills: 300 gems each, three grade-S recruits; the market keeps the newest nine.
             User.gem.Val = 900;
             var sGrade = User.crewMarketSgradeStandby.ToList();
             for (int i = 0; i < 3; i++)
-                L("tap UICrewHiring.ButtonAct_AppendS", "tap UICrewMarketAppend.ButtonAct_Append", "wait 0.5");
+                GameHost.Lines("tap UICrewHiring.ButtonAct_AppendS", "tap UICrewMarketAppend.ButtonAct_Append", "wait 0.5");
             Assert.Equal(0, User.gem.Val);
             Assert.Equal(9, User.crewMarketList.Count);
             Assert.Empty(first.Intersect(User.crewMarketList));
@@ -101,7 +93,7 @@ namespace Tests
 
             // Without the gems: the shortage dialogue, nothing taken, the market as it was.
             var market = User.crewMarketList.ToList();
-            string screen = L("tap UICrewHiring.ButtonAct_AppendS", "tap UICrewMarketAppend.ButtonAct_Append", "wait 0.5", "screen");
+            string screen = GameHost.Lines("tap UICrewHiring.ButtonAct_AppendS", "tap UICrewMarketAppend.ButtonAct_Append", "wait 0.5", "screen");
             Assert.Contains(Localization.Get("notEnoughGem").ToUpper(), screen);
             Assert.Equal(market, User.crewMarketList);
             Assert.Equal(0, User.gem.Val);
@@ -114,7 +106,7 @@ namespace Tests
             Run(OpenHiring, new[] { "tap UICrewHiring.ButtonAct_Append", "tap UICrewMarketAppend.ButtonAct_Append", "wait 0.5",
                 "tap CrewSimpleEntity.ButtonAct_Select" });
             User.mineral.Val = UICrewHiring._selectedCrew.GetHireCost().amount - 1;
-            string screen = L("tap UICrewHiring.ButtonAct_HireCrew", "wait 0.5", "screen");
+            string screen = GameHost.Lines("tap UICrewHiring.ButtonAct_HireCrew", "wait 0.5", "screen");
             Assert.Contains(Localization.Get("notEnoughMineral").ToUpper(), screen);
             Assert.Empty(User.crewList);
             Assert.Equal(3, User.crewMarketList.Count);
@@ -143,7 +135,7 @@ namespace Tests
             Assert.Equal(crew.crewUId, User.trainingSlot[2]);
             Assert.Equal(3600f, TimerBuildRecord.GetTimerRecord("training-" + crew.crewUId)._buildDurarion);
 
-            L("wait 3601");
+            GameHost.Lines("wait 3601");
             Assert.Equal(CrewState.TrainingComplete, crew.state);
 
             // Back on the training tab (BACK took the player there), the finished slot confirms.
@@ -164,7 +156,7 @@ namespace Tests
 
             // Locked slots: the next unlock costs more gems than the player has; nothing is taken.
             User.gem.Val = AppData.Instance.trainingSlotUnlockCost[1].amount - 1;
-            string screen = L("tap UICrewTrainingSlot.ButtonAct_UnlockSlot", "wait 0.5", "screen");
+            string screen = GameHost.Lines("tap UICrewTrainingSlot.ButtonAct_UnlockSlot", "wait 0.5", "screen");
             Assert.Contains(Localization.Get("notEnoughGem").ToUpper(), screen);
             Assert.Equal(string.Empty, User.trainingSlot[2]);
             Assert.Equal(AppData.Instance.trainingSlotUnlockCost[1].amount - 1, User.gem.Val);
@@ -183,14 +175,14 @@ namespace Tests
             other.trainingCount = 3;
             UICrewTrainingList._currentSelectedCrew = other.crewUId;
             int mineral = User.mineral.Val;
-            L("tap UICrewTrainingList.ButtonAct_Training");
+            GameHost.Lines("tap UICrewTrainingList.ButtonAct_Training");
             Assert.Equal(CrewState.Standby, other.state);
             Assert.Null(TimerBuildRecord.GetTimerRecord("training-" + other.crewUId));
 
             // A training the player cannot pay: the shortage dialogue and no change.
             other.trainingCount = 0;
             User.mineral.Val = AppData.Instance.trainingCost[0].amount - 1;
-            screen = L("tap UICrewTrainingList.ButtonAct_Training", "wait 0.5", "screen");
+            screen = GameHost.Lines("tap UICrewTrainingList.ButtonAct_Training", "wait 0.5", "screen");
             Assert.Contains(Localization.Get("notEnoughMineral").ToUpper(), screen);
             Assert.Equal(CrewState.Standby, other.state);
             Assert.Equal(0, other.trainingCount);
@@ -237,7 +229,7 @@ namespace Tests
             float perMin = gas.GetMineSpeedPerMin(), day = DataClass.Instance.GetMineBoost();   // the day boost the start began
 
             AwayMinutes(10);
-            L("wait 61");
+            GameHost.Lines("wait 61");
             Assert.Equal(mineral.GetCapacity(), User.mineral.Val);
             Assert.Equal(gasBefore + Mathf.RoundToInt(perMin * 10) + Mathf.RoundToInt(perMin * 10 * day), User.gas.Val);
             Assert.NotNull(TimerBuildRecord.GetTimerRecord("miningRes"));
@@ -245,10 +237,10 @@ namespace Tests
             // The next period starts when this one is paid: another minute away pays one minute.
             int gasPaid = User.gas.Val;
             AwayMinutes(1);
-            L("wait 61");
+            GameHost.Lines("wait 61");
             Assert.Equal(gasPaid + Mathf.RoundToInt(perMin) + Mathf.RoundToInt(perMin * day), User.gas.Val);
             Assert.Contains(string.Format("{0}/{1}", mineral.GetCapacity().longToSimple(true), mineral.GetCapacity().longToSimple(true)),
-                L("open MenuResourceTab", "wait 0.5", "tap UIResourceTab.StateChange", "wait 0.5", "screen"));
+                GameHost.Lines("open MenuResourceTab", "wait 0.5", "tap UIResourceTab.StateChange", "wait 0.5", "screen"));
         }
 
         [Fact]
@@ -259,7 +251,7 @@ namespace Tests
             var miner = AddMiner();
             // No mine found yet: the level-up button waits for one (the screen shows what is missing).
             Run(new[] { "open MenuResourceTab", "wait 0.5", "tap UIResourceTab.StateChange", "wait 0.5" });
-            Assert.Contains("no button: UIResMineAdv.ButtonAct_LevelUP", L("tap UIResMineAdv.ButtonAct_LevelUP"));
+            Assert.Contains("no button: UIResMineAdv.ButtonAct_LevelUP", GameHost.Lines("tap UIResMineAdv.ButtonAct_LevelUP"));
             Assert.Equal(0, mine.level.Val);
             mine.mineNum.Val = 2;   // found in battles: enough for levels 1 and 2
             Run(new[] { "tap MenuProvider.DisableMenu MenuMineMineral", "tap UIResourceTab.StateChange", "wait 0.5" });
@@ -267,7 +259,7 @@ namespace Tests
             DCCost levelCost = mine.GetLevelUpCost(), capacityCost = mine.GetCapacityLevelUpCost();
             int gas = User.gas.Val, mineral = User.mineral.Val, capacity = mine.GetCapacity();
             float speed = mine.GetMineSpeedPerMin();
-            string screen = L("tap UIResMineAdv.ButtonAct_LevelUP", "tap UIResMineAdv.ButtonAct_CapacityLevelUp", "screen");
+            string screen = GameHost.Lines("tap UIResMineAdv.ButtonAct_LevelUP", "tap UIResMineAdv.ButtonAct_CapacityLevelUp", "screen");
             Assert.Equal(1, mine.level.Val);
             Assert.Equal(1, mine.capacityLevel.Val);
             Assert.Equal(gas - levelCost.amount, User.gas.Val);
@@ -278,7 +270,7 @@ namespace Tests
 
             // Not enough gas for the next level: the shortage dialogue, no level, nothing taken.
             User.gas.Val = mine.GetLevelUpCost().amount - 1;
-            screen = L("tap UIResMineAdv.ButtonAct_LevelUP", "wait 0.5", "screen");
+            screen = GameHost.Lines("tap UIResMineAdv.ButtonAct_LevelUP", "wait 0.5", "screen");
             Assert.Contains(Localization.Get("norEnoughGas").ToUpper(), screen);
             Assert.Equal(1, mine.level.Val);
             Assert.Equal(mine.GetLevelUpCost().amount - 1, User.gas.Val);
@@ -295,7 +287,7 @@ namespace Tests
             mineral = User.mineral.Val;
             float perMin = mine.GetMineSpeedPerMin() * (1 + bonus), day = DataClass.Instance.GetMineBoost();   // the start's day boost
             AwayMinutes(20);
-            L("wait 61");
+            GameHost.Lines("wait 61");
             Assert.Equal(mineral + Mathf.RoundToInt(perMin * 20) + Mathf.RoundToInt(perMin * 20 * day), User.mineral.Val);
             Assert.True(miner.skills[0].levelExp.Exp > 0 || miner.skills[0].levelExp.Level > 0);
         }

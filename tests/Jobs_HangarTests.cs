@@ -10,14 +10,6 @@ namespace Tests
     {
         static UserData User => DataClass.Instance.userData;
 
-        /// <summary>Runs typed lines; none of them may fail.</summary>
-        static string Run(params string[] lines)
-        {
-            string output = GameHost.Lines(lines);
-            Assert.DoesNotContain("error:", output);
-            return output;
-        }
-
         /// <summary>No screen starts a tech upgrade: the test starts its timer as a tech screen would.</summary>
         static void StartTechTimer(int num, int level)
         {
@@ -29,7 +21,7 @@ namespace Tests
         static StarShipData OpenHangarWithShips(params string[] shipIds)
         {
             DataClass.Instance.PlayerGetRewardShip(shipIds);
-            Run("open MenuShipHangarAdv", "tap MenuShipHangarAdv.SwitchState hangar", "wait 0.3");
+            GameHost.Lines("open MenuShipHangarAdv", "tap MenuShipHangarAdv.SwitchState hangar", "wait 0.3");
             return User.shipList[0];
         }
 
@@ -38,12 +30,12 @@ namespace Tests
         {
             string data = GameHost.Boot();
             var ship = OpenHangarWithShips("s-laser-01");
-            string before = Run("screen");
-            string shown = Run("tap UIShipHangarAdv.ButtonAct_EditName", "type Nova", "wait 0.1", "screen");
+            string before = GameHost.Lines("screen");
+            string shown = GameHost.Lines("tap UIShipHangarAdv.ButtonAct_EditName", "type Nova", "wait 0.1", "screen");
             Assert.Equal("Nova", ship.shipUName);
             Assert.DoesNotContain("Nova", before);
             Assert.Contains("Nova", shown);
-            Run("tap MenuShipHangarAdv.Close", "wait 1.5");
+            GameHost.Lines("tap MenuShipHangarAdv.Close", "wait 1.5");
 
             GameHost.Boot(data);
             Assert.Equal("Nova", StarShipData.dict[ship.shipUId].shipUName);
@@ -55,13 +47,13 @@ namespace Tests
             GameHost.Boot();
             var ship = OpenHangarWithShips("s-laser-01");
             string defaultName = Localization.Get(ConstData<StarShipConst>.dict["s-laser-01"].shipDefaultName);
-            Run("tap UIShipHangarAdv.ButtonAct_EditName", "type Nova", "wait 0.1");
-            string shown = Run("tap UIShipHangarAdv.ButtonAct_EditName", "type", "wait 0.1", "screen");
+            GameHost.Lines("tap UIShipHangarAdv.ButtonAct_EditName", "type Nova", "wait 0.1");
+            string shown = GameHost.Lines("tap UIShipHangarAdv.ButtonAct_EditName", "type", "wait 0.1", "screen");
             Assert.Equal("", ship.shipUName);
             Assert.Contains(defaultName, shown);
             Assert.DoesNotContain("Nova", shown);
 
-            Run("tap UIShipHangarAdv.ButtonAct_EditName", "type ABCDEFGHIJKLMNOPQRSTUVWXYZ", "wait 0.1");
+            GameHost.Lines("tap UIShipHangarAdv.ButtonAct_EditName", "type ABCDEFGHIJKLMNOPQRSTUVWXYZ", "wait 0.1");
             Assert.Equal("ABCDEFGHIJKLMNOPQRST", ship.shipUName);
         }
 
@@ -71,11 +63,11 @@ namespace Tests
             string data = GameHost.Boot();
             DataClass.Instance.PlayerGetRewardCrew(0, new[] { 0 });
             var crew = User.crewList[0];
-            Run("open MenuCrewTab", "wait 0.5", "tap CrewSimpleEntity.ButtonAct_Select");
-            string shown = Run("tap UICrewStandby.ButtonAct_EditName", "type Ace", "wait 0.1", "screen");
+            GameHost.Lines("open MenuCrewTab", "wait 0.5", "tap CrewSimpleEntity.ButtonAct_Select");
+            string shown = GameHost.Lines("tap UICrewStandby.ButtonAct_EditName", "type Ace", "wait 0.1", "screen");
             Assert.Equal("Ace", crew.crewUname);
             Assert.Contains("Ace", shown);
-            Run("tap MenuCrewTab.Close", "wait 1.5");
+            GameHost.Lines("tap MenuCrewTab.Close", "wait 1.5");
 
             GameHost.Boot(data);
             Assert.Equal("Ace", CrewData.dict[crew.crewUId].crewUname);
@@ -86,7 +78,7 @@ namespace Tests
         static void OpenFormation(params string[] shipIds)
         {
             DataClass.Instance.PlayerGetRewardShip(shipIds);
-            Run("open MenuFormation", "tap UIShipAssignList.Init", "wait 0.3");
+            GameHost.Lines("open MenuFormation", "tap UIShipAssignList.Init", "wait 0.3");
         }
 
         [Fact]
@@ -95,11 +87,11 @@ namespace Tests
             string data = GameHost.Boot();
             OpenFormation("s-laser-01");
             var ship = User.shipList[0];
-            string shown = Run("tap ShipListSlotUI.ButtonAct_Select", "tap UIShipAssignList.ButtonAct_AssignShip", "wait 0.1", "screen");
+            string shown = GameHost.Lines("tap ShipListSlotUI.ButtonAct_Select", "tap UIShipAssignList.ButtonAct_AssignShip", "wait 0.1", "screen");
             Assert.NotEqual(IntVector2.noPoint, ship.formationPos[0]);
             Assert.Equal(IntVector2.noPoint, ship.formationPos[1]);
             Assert.Contains("1/3", shown);
-            Run("tap MenuAnim.Close", "wait 1.5");
+            GameHost.Lines("tap MenuAnim.Close", "wait 1.5");
 
             GameHost.Boot(data);
             Assert.Equal(1, User.GetFormationShipNum(0));
@@ -113,14 +105,14 @@ namespace Tests
             int limit = User.playerLevel.GetShipLimitsForLevel();
             Assert.Equal(3, limit);
             foreach (var ship in User.shipList)
-                Run("tap UIFormation.SelectShipByID " + ship.shipUId, "tap UIShipAssignList.ButtonAct_AssignShip");
+                GameHost.Lines("tap UIFormation.SelectShipByID " + ship.shipUId, "tap UIShipAssignList.ButtonAct_AssignShip");
             Assert.Equal(limit, User.GetFormationShipNum(0));
             Assert.Equal(IntVector2.noPoint, User.shipList[3].formationPos[0]);
-            Assert.Contains(Localization.Get("shipLimitDesc").ToUpper(), Run("wait 0.5", "screen"));
+            Assert.Contains(Localization.Get("shipLimitDesc").ToUpper(), GameHost.Lines("wait 0.5", "screen"));
             var placed = User.shipList.Select(s => s.formationPos[0]).Take(3).ToList();
             Assert.Equal(3, placed.Distinct().Count());
 
-            Run("tap UIFormation.SelectShipByID " + User.shipList[1].shipUId, "tap UIFormation.ButtonAct_RemoveShip");
+            GameHost.Lines("tap UIFormation.SelectShipByID " + User.shipList[1].shipUId, "tap UIFormation.ButtonAct_RemoveShip");
             Assert.Equal(IntVector2.noPoint, User.shipList[1].formationPos[0]);
             Assert.Equal(limit - 1, User.GetFormationShipNum(0));
         }
@@ -141,20 +133,20 @@ namespace Tests
             var ship = HangarWithPartsAndCrew();
             var crew = User.crewList[0];
 
-            Run("tap MenuShipHangarAdv.SwitchState partsAssign", "wait 0.5",
+            GameHost.Lines("tap MenuShipHangarAdv.SwitchState partsAssign", "wait 0.5",
                 "tap UIShipHangarAdv.AssignParts 0 p-laser-01", "tap UIShipHangarAdv.AssignParts 1 p-laser-01");
             Assert.Equal(new[] { "p-laser-01", "p-laser-01" }, ship.weaponList);
             Assert.Equal(0, User.itemCountDict["p-laser-01"]);
-            Run("tap UIShipHangarAdv.DetachParts 0", "tap UIShipHangarAdv.SwitchParts 1 0");
+            GameHost.Lines("tap UIShipHangarAdv.DetachParts 0", "tap UIShipHangarAdv.SwitchParts 1 0");
             Assert.Equal(new[] { "p-laser-01", "" }, ship.weaponList);
             Assert.Equal(1, User.itemCountDict["p-laser-01"]);
 
-            Run("tap UIShipHangarAdv.ButtonAct_SwitchFullSlotMode", "tap UIShipHangarAdv.ButtonAct_SwitchFullSlotMode",
+            GameHost.Lines("tap UIShipHangarAdv.ButtonAct_SwitchFullSlotMode", "tap UIShipHangarAdv.ButtonAct_SwitchFullSlotMode",
                 "tap MenuShipHangarAdv.SwitchState crewAssign", "wait 0.5", "tap UICrewSlot#1.ButtonAct_Select", "tap UICrewListSub.ButtonAct_AssignCrew");
             Assert.Equal(crew.crewUId, ship.crewList[0]);
             Assert.Equal(CrewState.OnBoard, crew.state);
             Assert.Equal(ship.shipUId, crew.onBoardUId);
-            Run("tap MenuShipHangarAdv.Close", "wait 1.5");
+            GameHost.Lines("tap MenuShipHangarAdv.Close", "wait 1.5");
 
             GameHost.Boot(data);
             Assert.Equal(1, User.itemCountDict["p-laser-01"]);
@@ -172,25 +164,25 @@ namespace Tests
             User.unlockedItemList.Add("p-laser-02");
             User.itemCountDict["p-laser-02"] = 1;
 
-            Run("tap MenuShipHangarAdv.SwitchState partsAssign", "wait 0.5",
+            GameHost.Lines("tap MenuShipHangarAdv.SwitchState partsAssign", "wait 0.5",
                 "tap UIShipHangarAdv.AssignParts 0 p-pulse-01", "tap UIShipHangarAdv.AssignParts 0 p-laser-01");
             Assert.Equal("p-laser-01", ship.weaponList[0]);
-            Run("tap UIShipHangarAdv.AssignParts 0 p-laser-02");
+            GameHost.Lines("tap UIShipHangarAdv.AssignParts 0 p-laser-02");
             Assert.Equal("p-laser-02", ship.weaponList[0]);
             Assert.Equal(2, User.itemCountDict["p-laser-01"]);
             Assert.Equal(0, User.itemCountDict["p-laser-02"]);
 
-            Run("tap UIShipHangarAdv.ButtonAct_SwitchFullSlotMode", "tap UIShipHangarAdv.ButtonAct_SwitchFullSlotMode",
+            GameHost.Lines("tap UIShipHangarAdv.ButtonAct_SwitchFullSlotMode", "tap UIShipHangarAdv.ButtonAct_SwitchFullSlotMode",
                 "tap MenuShipHangarAdv.SwitchState crewAssign", "wait 0.5", "tap UIShipHangarAdv.AssignCrew 0 " + first.crewUId);
             second.state = CrewState.Training;
-            Run("tap UIShipHangarAdv.AssignCrew 0 " + second.crewUId);
+            GameHost.Lines("tap UIShipHangarAdv.AssignCrew 0 " + second.crewUId);
             Assert.Equal(first.crewUId, ship.crewList[0]);
             second.state = CrewState.Standby;
-            Run("tap UIShipHangarAdv.AssignCrew 0 " + second.crewUId);
+            GameHost.Lines("tap UIShipHangarAdv.AssignCrew 0 " + second.crewUId);
             Assert.Equal(second.crewUId, ship.crewList[0]);
             Assert.Equal(CrewState.Standby, first.state);
             Assert.Equal("", first.onBoardUId);
-            Run("tap UIShipHangarAdv.DismissCrew 0");
+            GameHost.Lines("tap UIShipHangarAdv.DismissCrew 0");
             Assert.Equal("", ship.crewList[0]);
             Assert.Equal(CrewState.Standby, second.state);
         }
@@ -199,7 +191,7 @@ namespace Tests
         static void OpenPartDetail(string partId)
         {
             if (!User.unlockedItemList.Contains(partId)) User.unlockedItemList.Add(partId);
-            Run("open MenuPartBuild", "wait 0.3", "tap UIPartBuild.SelectParts " + partId);
+            GameHost.Lines("open MenuPartBuild", "wait 0.3", "tap UIPartBuild.SelectParts " + partId);
         }
 
         [Fact]
@@ -207,13 +199,13 @@ namespace Tests
         {
             GameHost.Boot();
             OpenPartDetail("p-laser-01");
-            Run("tap UIPartBuild.ButtonAct_BuildPart", "wait 1");
+            GameHost.Lines("tap UIPartBuild.ButtonAct_BuildPart", "wait 1");
             Assert.Equal(5000 - 30, User.mineral.Val);
             Assert.Equal(2000 - 10, User.gas.Val);
             Assert.Equal(1, User.GetBuildCount("p-laser-01"));
             Assert.Equal(0, User.GetItemCount("p-laser-01"));
 
-            string screen = Run("wait 30", "screen");
+            string screen = GameHost.Lines("wait 30", "screen");
             Assert.Equal(1, User.GetItemCount("p-laser-01"));
             Assert.Equal(0, User.GetBuildCount("p-laser-01"));
             Assert.Null(TimerBuildRecord.GetTimerRecord("p-laser-01"));
@@ -225,21 +217,21 @@ namespace Tests
         {
             GameHost.Boot();
             OpenPartDetail("p-laser-02");
-            Run("tap UIPartBuild.ButtonAct_BuildPart", "tap UIPartBuild.ButtonAct_BuildPart", "wait 1");
+            GameHost.Lines("tap UIPartBuild.ButtonAct_BuildPart", "tap UIPartBuild.ButtonAct_BuildPart", "wait 1");
             Assert.Equal(5000 - 120, User.mineral.Val);
             Assert.Equal(2, TimerBuildRecord.GetTimerRecord("p-laser-02")._options.Count);
 
-            Run("tap UIPartBuild.ButtonAct_CancelBuild");
+            GameHost.Lines("tap UIPartBuild.ButtonAct_CancelBuild");
             Assert.Equal(5000 - 60, User.mineral.Val);
             Assert.Equal(2000 - 20, User.gas.Val);
             Assert.Equal(1, User.GetBuildCount("p-laser-02"));
             Assert.Single(TimerBuildRecord.GetTimerRecord("p-laser-02")._options);
 
-            Run("wait 60");
+            GameHost.Lines("wait 60");
             Assert.Equal(1, User.GetItemCount("p-laser-02"));
-            Run("tap UIPartBuild.ButtonAct_DisassembelPart", "wait 0.5");
+            GameHost.Lines("tap UIPartBuild.ButtonAct_DisassembelPart", "wait 0.5");
             Assert.NotNull(Object.FindObjectOfType<MenuDialogueReward>());
-            Run("tap MenuDialogueReward.ButtonActSelect 0", "wait 0.5");
+            GameHost.Lines("tap MenuDialogueReward.ButtonActSelect 0", "wait 0.5");
             Assert.Equal(0, User.GetItemCount("p-laser-02"));
             Assert.Equal(5000 - 60 + 30, User.mineral.Val);
             Assert.Equal(2000 - 20 + 10, User.gas.Val);
@@ -251,13 +243,13 @@ namespace Tests
             GameHost.Boot();
             OpenPartDetail("p-laser-01");
             User.mineral.Val = 20;
-            Run("tap UIPartBuild.ButtonAct_BuildPart", "wait 0.5");
+            GameHost.Lines("tap UIPartBuild.ButtonAct_BuildPart", "wait 0.5");
             Assert.Equal(20, User.mineral.Val);
             Assert.Equal(2000, User.gas.Val);
             Assert.Null(TimerBuildRecord.GetTimerRecord("p-laser-01"));
             Assert.NotNull(Object.FindObjectOfType<MenuDialogue>());
 
-            Run("tap UIPartBuild.ButtonAct_CancelBuild", "tap UIPartBuild.ButtonAct_DisassembelPart", "wait 0.5");
+            GameHost.Lines("tap UIPartBuild.ButtonAct_CancelBuild", "tap UIPartBuild.ButtonAct_DisassembelPart", "wait 0.5");
             Assert.Equal(20, User.mineral.Val);
             Assert.Equal(2000, User.gas.Val);
             Assert.Null(Object.FindObjectOfType<MenuDialogueReward>());
@@ -270,7 +262,7 @@ namespace Tests
             int max = TechConst.GetTechConst(4).maxLevel;
             User.techSpecial.currentLevel.Val = max;
             StartTechTimer(4, max);
-            Run("wait " + (TechConst.GetTechConst(4).GetUpgradeTime(max) + 1));
+            GameHost.Lines("wait " + (TechConst.GetTechConst(4).GetUpgradeTime(max) + 1));
             Assert.Equal(max, User.techSpecial.currentLevel.Val);
             Assert.Null(TimerBuildRecord.GetTimerRecord("TechSpecial"));
         }

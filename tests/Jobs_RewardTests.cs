@@ -13,15 +13,6 @@ namespace Tests
     {
         static UserData User => DataClass.Instance.userData;
 
-        /// <summary>Runs typed lines; none of them may fail.</summary>
-        static string Run(params string[] lines)
-        {
-            string output = GameHost.Lines(lines);
-            Assert.DoesNotContain("error:", output);
-            Assert.DoesNotContain("unknown line", output);
-            return output;
-        }
-
         /// <summary>One of several slots on screen, found by its data (`tap TYPE#N` reaches it by its place).</summary>
         static T Slot<T>(Func<T, bool> match) where T : Component
         {
@@ -43,7 +34,7 @@ namespace Tests
         /// <summary>J22's free market refill, which counts for mission targetmid-006.</summary>
         static void RefillCrewMarket()
         {
-            Run("open MenuCrewTab", "wait 0.5", "tap UICrewTab.ButtonAct_tabSelect 1", "wait 0.5",
+            GameHost.Lines("open MenuCrewTab", "wait 0.5", "tap UICrewTab.ButtonAct_tabSelect 1", "wait 0.5",
                 "tap UICrewHiring.ButtonAct_Append", "tap UICrewMarketAppend.ButtonAct_Append", "wait 0.5");
         }
 
@@ -54,17 +45,17 @@ namespace Tests
         {
             string data = GameHost.Boot();
             RefillCrewMarket();
-            string list = Run(OpenMissions, "wait 0.5", "screen");
+            string list = GameHost.Lines(OpenMissions, "wait 0.5", "screen");
             Assert.Contains("Refill the crew market", list);
             Assert.Equal("1/1", Mission("md-006").missionGoal.text);
 
-            string gift = Run("tap MissionSlot.ButtonAct_getReward", "wait 0.2", "screen");
+            string gift = GameHost.Lines("tap MissionSlot.ButtonAct_getReward", "wait 0.2", "screen");
             Assert.Equal(320, User.gem.Val);
             Assert.Equal(1, User.GetMissionRewardCount("targetmid-006", false));
             Assert.Contains("REWARD", gift);
             Assert.Equal("x20", UnityEngine.Object.FindObjectOfType<MenuDialogueGift>().creditSlot.gemSlot.resAmount.text);
 
-            Run("tap MenuDialogueGift.ButtonAct_Close", "wait 0.2");
+            GameHost.Lines("tap MenuDialogueGift.ButtonAct_Close", "wait 0.2");
             Assert.Null(UnityEngine.Object.FindObjectOfType<MenuDialogueGift>());
             Assert.Equal("1/3", Mission("md-006").missionGoal.text);
 
@@ -78,23 +69,23 @@ namespace Tests
         {
             GameHost.Boot();
             DayCheck();
-            Run(OpenMissions, "wait 0.5", "tap MissionSlot.ButtonAct_getReward", "wait 0.2");
+            GameHost.Lines(OpenMissions, "wait 0.5", "tap MissionSlot.ButtonAct_getReward", "wait 0.2");
             Assert.Equal(300, User.gem.Val);
             Assert.Null(UnityEngine.Object.FindObjectOfType<MenuDialogueGift>());
             Assert.Equal(0, User.GetMissionRewardCount("targetmid-006", false));
 
             RefillCrewMarket();
-            Run("tap MenuProvider.DisableMenu MenuMissionList", OpenMissions, "wait 0.5");
-            Run("tap MissionSlot#3.ButtonAct_getReward", "wait 0.2", "tap MenuDialogueGift.ButtonAct_Close");   // daymd-006, the third slot
-            Assert.Contains("no button", Run("tap MissionSlot#3.ButtonAct_getReward"));   // claimed: it shows DONE
-            Run("tap MissionSlot.ButtonAct_getReward", "wait 0.2", "tap MenuDialogueGift.ButtonAct_Close", "tap MissionSlot.ButtonAct_getReward", "wait 0.2");
+            GameHost.Lines("tap MenuProvider.DisableMenu MenuMissionList", OpenMissions, "wait 0.5");
+            GameHost.Lines("tap MissionSlot#3.ButtonAct_getReward", "wait 0.2", "tap MenuDialogueGift.ButtonAct_Close");   // daymd-006, the third slot
+            Assert.Contains("no button", GameHost.Lines("tap MissionSlot#3.ButtonAct_getReward"));   // claimed: it shows DONE
+            GameHost.Lines("tap MissionSlot.ButtonAct_getReward", "wait 0.2", "tap MenuDialogueGift.ButtonAct_Close", "tap MissionSlot.ButtonAct_getReward", "wait 0.2");
             Assert.Equal(5000 + 1000, User.mineral.Val);
             Assert.Equal(320, User.gem.Val);
             Assert.Equal("1/3", Mission("md-006").missionGoal.text);
             Assert.Equal("0/1", Mission("daymd-001").missionGoal.text);
 
             DayCheck();
-            Run("tap MenuProvider.DisableMenu MenuMissionList", OpenMissions, "wait 0.5");
+            GameHost.Lines("tap MenuProvider.DisableMenu MenuMissionList", OpenMissions, "wait 0.5");
             Assert.Equal("0/1", Mission("daymd-006").missionGoal.text);
             Assert.Equal(0, User.GetMissionRewardCount("targetmid-006", true));
             Assert.Equal("1/3", Mission("md-006").missionGoal.text);
@@ -104,12 +95,12 @@ namespace Tests
         public void J30_TheDayCheckMarksTheFirstDayAndTakingItOnTheAttendanceScreenPaysItsReward()
         {
             string data = GameHost.Boot();   // the root FSM's day check marked the first day
-            string screen = Run("open MenuAttendance", "wait 0.2", "screen");
+            string screen = GameHost.Lines("open MenuAttendance", "wait 0.2", "screen");
             Assert.Contains("DAY 1", screen);
             Assert.Contains("x1,000", screen);
             Assert.DoesNotContain("CLAIMED", screen);
 
-            string after = Run("tap GiftAttSlot.ButtonAct_Select", "wait 0.2", "screen");
+            string after = GameHost.Lines("tap GiftAttSlot.ButtonAct_Select", "wait 0.2", "screen");
             Assert.Equal(5000 + 1000, User.mineral.Val);
             Assert.Equal(0, User.getDailyAttRewardTable[0]);
             Assert.Contains("REWARD", after);
@@ -126,7 +117,7 @@ namespace Tests
             GameHost.Boot();                 // the root FSM's day check counted the first day
             new PMDayAttCheck().OnEnter();   // the same day again
             Assert.Equal(1, User.attDailyCount);
-            Run("open MenuAttendance", "wait 0.2", "tap GiftAttSlot.ButtonAct_Select", "tap GiftAttSlot.ButtonAct_Select",
+            GameHost.Lines("open MenuAttendance", "wait 0.2", "tap GiftAttSlot.ButtonAct_Select", "tap GiftAttSlot.ButtonAct_Select",
                 "tap MenuDialogueGift.ButtonAct_Close");
             Slot<GiftAttSlot>(s => s.type == 0 && s.numId == 1).ButtonAct_Select();
             Slot<GiftAttSlot>(s => s.type == 1 && s.numId == 0).ButtonAct_Select();
@@ -156,28 +147,28 @@ namespace Tests
         public void J31_AFirstVisitShowsItsTipOnceAndTheTipListStartsItAgainThroughTheManagementScreen()
         {
             GameHost.Boot();
-            Run("open MenuCrewTab", "wait 0.5");
+            GameHost.Lines("open MenuCrewTab", "wait 0.5");
             Assert.True(Shown("tip-crew"));
             Assert.Equal(1, FlagData.GetFlag("crew"));
-            Run("key Escape");   // the back key closes the tip (its MenuAnimator's BackEvent)
+            GameHost.Lines("key Escape");   // the back key closes the tip (its MenuAnimator's BackEvent)
             Assert.False(Shown("tip-crew"));
             MenuProvider.Instance.CloseMenu("MenuCrewTab");   // as the FSM's BACK closes it
-            Run("wait 0.5", "open MenuCrewTab", "wait 0.5");
+            GameHost.Lines("wait 0.5", "open MenuCrewTab", "wait 0.5");
             Assert.False(Shown("tip-crew"));
             MenuProvider.Instance.CloseMenu("MenuCrewTab");
 
-            string list = Run("wait 0.5", "open MenuTipList", "wait 0.2", "screen");
+            string list = GameHost.Lines("wait 0.5", "open MenuTipList", "wait 0.2", "screen");
             Assert.Contains("Crew", list);
             Assert.Equal(0, Slot<GiftSimpleSlot>(s => s.tipRewardId == "crew").stateTab.GetCurrentTab());
-            Run("tap GiftSimpleSlot.ButtonAct_StartTip", "wait 0.5");
+            GameHost.Lines("tap GiftSimpleSlot.ButtonAct_StartTip", "wait 0.5");
             Assert.False(Shown("MenuTipList"));
             Assert.Equal(0, FlagData.GetFlag("crew"));
             Assert.Equal(3, UISub.currentTabNum);
             Assert.Equal("MANAGE", PlayMakerFSM.SentEvents.Last());
 
-            Run("open MenuCrewTab", "wait 0.5");   // the crew tab, as the MANAGE state opens it
+            GameHost.Lines("open MenuCrewTab", "wait 0.5");   // the crew tab, as the MANAGE state opens it
             Assert.True(Shown("tip-crew"));
-            Assert.Contains("Crew", Run("screen"));
+            Assert.Contains("Crew", GameHost.Lines("screen"));
         }
 
         [Fact]
@@ -185,23 +176,23 @@ namespace Tests
         {
             GameHost.Boot();
             SettingData.Instance.tipEnable = 0;
-            Run("open MenuCrewTab", "wait 0.5");
+            GameHost.Lines("open MenuCrewTab", "wait 0.5");
             Assert.False(Shown("tip-crew"));
             MenuProvider.Instance.CloseMenu("MenuCrewTab");
             SettingData.Instance.tipEnable = 1;
 
             User.SetFlag("rewardTip-crew", 1);
-            Run("wait 0.5", "open MenuTipList", "wait 0.2");
+            GameHost.Lines("wait 0.5", "open MenuTipList", "wait 0.2");
             Assert.Equal(1, Slot<GiftSimpleSlot>(s => s.tipRewardId == "crew").stateTab.GetCurrentTab());
             Slot<GiftSimpleSlot>(s => s.tipRewardId == "playerInfo").ButtonAct_StartTip();
             Assert.True(Shown("tip-playerInfo"));
             Assert.DoesNotContain("MANAGE", PlayMakerFSM.SentEvents);
 
             FlagData.SetFlag("crew", 1);
-            Run("open MenuTipList", "wait 0.2", "tap GiftSimpleSlot.ButtonAct_ReplayTip", "wait 0.2");
+            GameHost.Lines("open MenuTipList", "wait 0.2", "tap GiftSimpleSlot.ButtonAct_ReplayTip", "wait 0.2");
             Assert.Equal(0, FlagData.GetFlag("crew"));
             Assert.Equal("MANAGE", PlayMakerFSM.SentEvents.Last());
-            Run("open MenuTipList", "wait 0.2");
+            GameHost.Lines("open MenuTipList", "wait 0.2");
             Slot<GiftSimpleSlot>(s => s.tipRewardId == "crew-2").ButtonAct_StartTip();
             Assert.True(Shown("tip-crew-2"));
         }
@@ -210,19 +201,19 @@ namespace Tests
         public void J32_TheResultScreensShowTheLevelAndTheFindAndEachContinuesTheResultFlow()
         {
             GameHost.Boot();
-            Run("tap GameControl.PushFsmEntity FsmGameResult");   // as PMPushFSM does
+            GameHost.Lines("tap GameControl.PushFsmEntity FsmGameResult");   // as PMPushFSM does
             Assert.Same(GameControl.Instance.currentFsm, FsmGameResult.currentFsm);
 
             User.playerLevel.Level = 4;
-            Assert.Contains("LEVEL UP", Run("open MenuLevelUp", "screen"));
+            Assert.Contains("LEVEL UP", GameHost.Lines("open MenuLevelUp", "screen"));
             Assert.Equal("5", Slot<UILevelUp>(_ => true).levelText.text);
-            Run("tap UILevelUp.ButtonAct_Next");
+            GameHost.Lines("tap UILevelUp.ButtonAct_Next");
             BattleReport.discovedBluePrint = 2;
-            Assert.Contains("BLUEPRINT DISCOVERED", Run("open MenuDiscoverBPrint", "screen"));
+            Assert.Contains("BLUEPRINT DISCOVERED", GameHost.Lines("open MenuDiscoverBPrint", "screen"));
             Assert.Equal("A", Slot<UIDiscoverBPrint>(_ => true).bprintGradeText.text);
-            Run("tap UIDiscoverBPrint.ButtonAct_Next");
-            Assert.Contains("NEW MINE DISCOVERED", Run("open MenuDiscoverMine", "screen"));
-            Run("tap UIDiscoverMine.ButtonAct_Next");
+            GameHost.Lines("tap UIDiscoverBPrint.ButtonAct_Next");
+            Assert.Contains("NEW MINE DISCOVERED", GameHost.Lines("open MenuDiscoverMine", "screen"));
+            GameHost.Lines("tap UIDiscoverMine.ButtonAct_Next");
             Assert.Equal(new[] { "CONTINUE", "CONTINUE", "CONTINUE" }, PlayMakerFSM.SentEvents.ToArray());
         }
 
@@ -235,10 +226,10 @@ namespace Tests
                 techs[i].currentLevel.Val = TechConst.GetTechConst(i).maxLevel;
             User.techSpecial.currentLevel.Val = TechConst.GetTechConst(4).maxLevel - 1;
             TimerBuildRecord.AddTimer(TechConst.GetTechTimerName(4), 1f, "LevelUpTech");   // as J21's tech screen would
-            Run("wait 2");
+            GameHost.Lines("wait 2");
             Assert.Equal(100.0, StandInSocial.Achievements["YOUR_ACHIEVEMENT_ID"]);
 
-            Run("tap GameServiceManager.ReportScore 1234 YOUR_LEADERBOARD_ID_TOTALPOWER",
+            GameHost.Lines("tap GameServiceManager.ReportScore 1234 YOUR_LEADERBOARD_ID_TOTALPOWER",
                 "tap GameServiceManager.ShowAchievementsUI", "tap GameServiceManager.ShowLeaderboardUI");
             Assert.Equal(new[] { new System.Collections.Generic.KeyValuePair<string, long>("YOUR_LEADERBOARD_ID_TOTALPOWER", 1234) }, StandInSocial.Scores);
             Assert.Equal(new[] { "achievements", "leaderboards" }, StandInSocial.ShownUI);

@@ -167,7 +167,7 @@ namespace Tests
         {
             GameHost.Boot();
             var ship = BuildShipAndOpenHangar();
-            Assert.DoesNotContain("error", GameHost.Lines("tap UIShipHangarAdv.ButtonAct_Upgrade", "tap UIShipUpgradeEntity.ButtonAct_Unlock"));
+            GameHost.Lines("tap UIShipHangarAdv.ButtonAct_Upgrade", "tap UIShipUpgradeEntity.ButtonAct_Unlock");
             Assert.Contains("s-laser-02", User.unlockedItemList);
             int mineral = Mineral, gas = Gas;
             GameHost.Lines("tap UIShipUpgrade.ButtonAct_Upgrade 0");
@@ -177,7 +177,7 @@ namespace Tests
             Assert.Equal(120f, TimerBuildRecord.GetTimerRecord("upgrade-" + ship.shipUId)._buildDurarion);
             GameHost.Lines("wait 121");
             Assert.Equal(ShipState.UpgradComplete, ship.state);
-            Assert.DoesNotContain("error", GameHost.Lines("tap UIShipHangarAdv.ButtonAct_UpgradeConfirm", "wait 0.5"));
+            GameHost.Lines("tap UIShipHangarAdv.ButtonAct_UpgradeConfirm", "wait 0.5");
             Assert.Equal(ShipState.Standby, ship.state);
             Assert.Equal("s-laser-02", ship.shipId);
             Assert.Contains("Laser Cruiser 2", GameHost.Lines("screen"));

@@ -1,9 +1,10 @@
 using System;
 
 /// <summary>
-/// A saved int that tells its listeners when it changes. Setting Val to a different value raises
-/// OnValChange and then OnValChangeNoAction with the new value; setting the same value raises
-/// nothing. Listeners are not saved.
+/// A saved int that tells its listeners when it changes. Both events add to one list of listeners:
+/// adding through OnValChange hands the listener the current value at once, adding through
+/// OnValChangeNoAction does not, and either -= removes it. Setting Val to a different value calls
+/// each listener once with the new value; setting the same value calls none. Listeners are not saved.
 /// </summary>
 [Serializable]
 public class DCInt
@@ -11,10 +12,20 @@ public class DCInt
     [UnityEngine.SerializeField]
     private int _val;
 
-    [field: NonSerialized]
-    public event Action<int> OnValChange;
-    [field: NonSerialized]
-    public event Action<int> OnValChangeNoAction;
+    [NonSerialized]
+    private Action<int> _listeners;
+
+    public event Action<int> OnValChange
+    {
+        add { _listeners += value; value(_val); }
+        remove { _listeners -= value; }
+    }
+
+    public event Action<int> OnValChangeNoAction
+    {
+        add { _listeners += value; }
+        remove { _listeners -= value; }
+    }
 
     public DCInt()
     {
@@ -35,13 +46,9 @@ public class DCInt
                 return;
             }
             _val = value;
-            if (OnValChange != null)
+            if (_listeners != null)
             {
-                OnValChange(_val);
-            }
-            if (OnValChangeNoAction != null)
-            {
-                OnValChangeNoAction(_val);
+                _listeners(_val);
             }
         }
     }

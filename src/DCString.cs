@@ -1,8 +1,9 @@
 using System;
 
 /// <summary>
-/// A saved string that tells its listeners when it changes. Setting Val to a different value
-/// raises OnValChange with the new value. Listeners are not saved.
+/// A saved string that tells its listeners when it changes. Adding a listener hands it the current
+/// value at once; setting Val to a different value calls it again with the new value. Listeners
+/// are not saved.
 /// </summary>
 [Serializable]
 public class DCString
@@ -10,8 +11,14 @@ public class DCString
     [UnityEngine.SerializeField]
     private string _val;
 
-    [field: NonSerialized]
-    public event Action<string> OnValChange;
+    [NonSerialized]
+    private Action<string> _listeners;
+
+    public event Action<string> OnValChange
+    {
+        add { _listeners += value; value(_val); }
+        remove { _listeners -= value; }
+    }
 
     public DCString()
     {
@@ -32,9 +39,9 @@ public class DCString
                 return;
             }
             _val = value;
-            if (OnValChange != null)
+            if (_listeners != null)
             {
-                OnValChange(_val);
+                _listeners(_val);
             }
         }
     }

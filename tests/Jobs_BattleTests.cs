@@ -80,7 +80,7 @@ namespace Tests
             var user = DataClass.Instance.userData;
             user.lastPlayedStage = 0;
             string screen = GameHost.Lines("open MenuPlanetSelect", "wait 0.5", "screen");
-            Assert.Contains(Localization.Get("name-st-01-01"), screen);
+            Assert.Contains(Localization.Get("name-stage01-01"), screen);
 
             // The newest planet on the wheel is the third stage, locked for a new player.
             GameHost.Lines("tap UIPlanetEntity.ButtonAct_Select", "wait 0.2");
@@ -92,7 +92,7 @@ namespace Tests
             GameHost.Lines("tap UIPlanetSelect.ButtonAct_Select 0");
             Assert.Equal(0, user.lastPlayedStage);
             Assert.Equal(1, user.GetFlag("directToPlanetSelect"));
-            Assert.Equal("st-01-01", GameData.currentStageConst.id);
+            Assert.Equal("stage01-01", GameData.currentStageConst.id);
             Assert.Equal("map-p-01", GameData.currentMapConst.id);
             Assert.Contains("SELECT", PlayMakerFSM.SentEvents);
         }
@@ -125,8 +125,8 @@ namespace Tests
             GameHost.Boot(data);
             user = DataClass.Instance.userData;
             Assert.Equal(hulls, user.shipList.Select(s => s.currentHullHp));
-            Assert.True(user.GetStageData("st-01-02").isPlayable);
-            Assert.True(user.GetStageData("st-01-01").isComplete);
+            Assert.True(user.GetStageData("stage01-02").isPlayable);
+            Assert.True(user.GetStageData("stage01-01").isComplete);
         }
 
         [Fact]
@@ -158,8 +158,8 @@ namespace Tests
             Assert.Equal(50, user.shipList[0].currentHullHp);
             Assert.True(user.totalPlayTime > 0);
             Assert.Equal(250, user.gem.Val);
-            Assert.False(user.GetStageData("st-01-01").isComplete);
-            Assert.False(user.GetStageData("st-01-02").isPlayable);
+            Assert.False(user.GetStageData("stage01-01").isComplete);
+            Assert.False(user.GetStageData("stage01-02").isPlayable);
         }
 
         [Fact]

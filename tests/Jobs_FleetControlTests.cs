@@ -48,7 +48,7 @@ namespace Tests
         /// <summary>A stage of the test's own on stage 1-1's map: one enemy laser ship, the goal and time limit given.</summary>
         static StageConst OwnStage(StageConst.GoalType goal, float timeLimits, StageConst.StageType type = StageConst.StageType.survival)
         {
-            var wheel = ConstData<StageConst>.dict["st-01-01"];
+            var wheel = ConstData<StageConst>.dict["stage01-01"];
             return new StageConst
             {
                 id = "st-test", stageName = "st-test", stageType = type, mapID = wheel.mapID, planetSpr = wheel.planetSpr,
@@ -86,7 +86,7 @@ namespace Tests
 
             GameHost.Lines("open MenuFleetControl", "tap UIFleetControl.ButtonAct_Warp");
             Assert.True(MenuShown("MenuMinimap"));
-            Assert.Contains(Localization.Get("name-st-01-01").ToUpper(), GameHost.Lines("screen"));
+            Assert.Contains(Localization.Get("name-stage01-01").ToUpper(), GameHost.Lines("screen"));
             // No point on the map yet: the move button does nothing.
             GameHost.Lines("tap UIMinimap.ButtonAct_Move");
             Assert.True(MenuShown("MenuMinimap"));

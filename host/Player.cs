@@ -110,12 +110,15 @@ namespace Host
 
         static int s_EventsPrinted;
 
-        /// <summary>Prints each event the game has sent to an FSM since the last line (`event: NAME`).</summary>
+        /// <summary>Prints each event the game has sent to an FSM since the last line (`event: NAME`), then what the
+        /// recording stand-ins took or refused (Engine.Reports).</summary>
         static void PrintEvents(TextWriter output)
         {
             var sent = PlayMakerFSM.SentEvents;
             if (s_EventsPrinted > sent.Count) s_EventsPrinted = 0;
             for (; s_EventsPrinted < sent.Count; s_EventsPrinted++) output.WriteLine("event: " + sent[s_EventsPrinted]);
+            foreach (var report in Engine.Reports) output.WriteLine(report);
+            Engine.Reports.Clear();
         }
 
         /// <summary>A touch on TYPE[#N].METHOD [ARG...]: where some prefab binds a button to TYPE.METHOD, presses an

@@ -152,15 +152,15 @@ public class BattleReport
     }
 
     /// <summary>
-    /// Hands earnExp, raised by the exp boost, to the player's level.
+    /// Hands earnExp to the player's level as it is: the exp boost is already in each enemy's
+    /// destroyExp (AIManager).
     /// </summary>
     public static void PlayerEarnedExpTpUserData()
     {
         if (DataClass.Instance == null || earnExp <= 0)
             return;
-        float boost = 1f + DataClass.Instance.GetExpBoost();
         PlayerLevelExp playerLevel = DataClass.Instance.userData.playerLevel;
-        playerLevel.Exp = playerLevel.Exp + Mathf.RoundToInt(earnExp * boost);
+        playerLevel.Exp = playerLevel.Exp + earnExp;
         earnExp = 0;
     }
 

@@ -34,15 +34,18 @@ public class UICampaignTopInfo : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Starts showing a new goal; its count and timer start empty until the battle fills them.
+	/// Starts showing a goal; its timer starts empty until the battle fills it. A new goal's count
+	/// starts empty too, while the goal shown again after a retry keeps its count.
 	/// </summary>
 	public void AppendGoal(StageConst.GoalType goalType)
 	{
+		bool isRetry = _goalList.Count > 0 && _goalList[_goalList.Count - 1] == goalType;
 		_goalList.Add(goalType);
 
 		goalText.text = Localization.Get(GetGoalTextKey(goalType));
 		goalText.color = Color.white;
-		countText.text = string.Empty;
+		if (!isRetry)
+			countText.text = string.Empty;
 		timeText.text = string.Empty;
 		if (clearMarkObj != null)
 			clearMarkObj.SetActive(false);

@@ -2,7 +2,8 @@
 // the game activates. Sign-in succeeds as the local player (PlayGamesLocalUser). Signed in,
 // achievements, increments, scores and the service screens are accepted (callback true, at once) and
 // recorded in UnityEngine.SocialPlatforms.StandInSocial; signed out, as the plug-in, they fail
-// (callback false) and record nothing. Saved games are files (StandInSavedGameClient).
+// (callback false) and record nothing. Each such call reports one line (StandIn.Engine.Reports).
+// Saved games are files (StandInSavedGameClient).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -69,7 +70,7 @@ namespace GooglePlayGames
 
         public void ReportProgress(string achievementID, double progress, Action<bool> callback)
         {
-            if (!authenticated) { if (callback != null) callback(false); return; }
+            if (!Took(authenticated, "achievement " + achievementID + " " + progress)) { if (callback != null) callback(false); return; }
             double before;
             if (!StandInSocial.Achievements.TryGetValue(achievementID, out before) || progress > before)
                 StandInSocial.Achievements[achievementID] = progress;
@@ -78,7 +79,7 @@ namespace GooglePlayGames
 
         public void IncrementAchievement(string achievementID, int steps, Action<bool> callback)
         {
-            if (!authenticated) { if (callback != null) callback(false); return; }
+            if (!Took(authenticated, "achievement " + achievementID + " +" + steps + " steps")) { if (callback != null) callback(false); return; }
             int before;
             StandInSocial.AchievementSteps.TryGetValue(achievementID, out before);
             StandInSocial.AchievementSteps[achievementID] = before + steps;
@@ -87,7 +88,7 @@ namespace GooglePlayGames
 
         public void ReportScore(long score, string board, Action<bool> callback)
         {
-            if (!authenticated) { if (callback != null) callback(false); return; }
+            if (!Took(authenticated, "score " + score + " on " + board)) { if (callback != null) callback(false); return; }
             StandInSocial.Scores.Add(new KeyValuePair<string, long>(board, score));
             if (callback != null) callback(true);
         }
@@ -115,17 +116,24 @@ namespace GooglePlayGames
 
         public void ShowAchievementsUI()
         {
-            if (authenticated) StandInSocial.ShownUI.Add("achievements");
+            if (Took(authenticated, "show achievements")) StandInSocial.ShownUI.Add("achievements");
         }
 
         public void ShowLeaderboardUI()
         {
-            if (authenticated) StandInSocial.ShownUI.Add("leaderboards");
+            if (Took(authenticated, "show leaderboards")) StandInSocial.ShownUI.Add("leaderboards");
         }
 
         public void ShowLeaderboardUI(string leaderboardId)
         {
-            if (authenticated) StandInSocial.ShownUI.Add("leaderboard:" + leaderboardId);
+            if (Took(authenticated, "show leaderboard " + leaderboardId)) StandInSocial.ShownUI.Add("leaderboard:" + leaderboardId);
+        }
+
+        /// <summary>Reports what a call took, or that it was refused while signed out; returns whether it was taken.</summary>
+        static bool Took(bool taken, string what)
+        {
+            StandIn.Engine.Reports.Add("play games: " + (taken ? "took " : "refused (signed out) ") + what);
+            return taken;
         }
     }
 }

@@ -58,8 +58,9 @@ namespace StandIn
         public static HashSet<KeyCode> KeysDown { get; } = new HashSet<KeyCode>();
 
         public static bool QuitRequested { get; private set; }
-        /// <summary>URLs passed to Application.OpenURL.</summary>
-        public static List<string> OpenedUrls { get; } = new List<string>();
+        /// <summary>What the recording stand-ins took or refused (Application.OpenURL, Play Games), a line each;
+        /// the host prints each after the line that caused it.</summary>
+        public static List<string> Reports { get; } = new List<string>();
         /// <summary>Debug.Log/LogWarning/LogError go to Console.Error when true (exceptions always do).</summary>
         public static bool LogToConsole { get; set; }
         /// <summary>Exceptions thrown inside messages, coroutines and frame hooks (also printed to Console.Error); the last 1000.</summary>
@@ -229,7 +230,7 @@ namespace StandIn
             ResourceStore.Clear();
             Time.ResetClock();
             KeysDown.Clear();
-            OpenedUrls.Clear();
+            Reports.Clear();
             lock (Exceptions) Exceptions.Clear();
             QuitRequested = false;
             CurrentScene = "";

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Application (an Android device build): persistentDataPath is StandIn.Engine.DataPath,
-// Quit goes to StandIn.Engine.Quit, OpenURL is recorded in StandIn.Engine.OpenedUrls. Also RuntimePlatform, NetworkReachability.
+// Quit goes to StandIn.Engine.Quit, OpenURL is reported in StandIn.Engine.Reports. Also RuntimePlatform, NetworkReachability.
 using StandIn;
 
 namespace UnityEngine
@@ -18,7 +18,7 @@ namespace UnityEngine
         public static bool runInBackground { get; set; }
 
         public static void Quit() => Engine.Quit();
-        public static void OpenURL(string url) => Engine.OpenedUrls.Add(url);
+        public static void OpenURL(string url) => Engine.Reports.Add("open url: " + url);
     }
 
     public enum RuntimePlatform

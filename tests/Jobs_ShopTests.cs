@@ -107,12 +107,14 @@ namespace Tests
             User.playerLevel.Level = 10;   // the pack's BUY shows from level 10
             GameHost.Lines("open MenuPackage", "wait 0.3");
             StandInStore.Paid = true;
-            GameHost.Lines("tap UIPackageMinePack.ButtonAct_PurchaseItem", "tap MenuDialogue.ButtonActSelect 0", "wait 0.3");
+            foreach (string pack in new[] { "UIPackageMinePack", "UIPackageCrewPack", "UIPackageShipPack" })
+                GameHost.Lines("tap " + pack + ".ButtonAct_PurchaseItem", "tap MenuDialogue.ButtonActSelect 0", "wait 0.3");
             Assert.True(User.GetFlag("minePack") <= 0);
 
             GameHost.Lines("tap PurchaseHandler.CheckNonConsumable");  // as a cloud load runs it
-            Assert.Equal(1, User.GetFlag("minePack"));
-            GameHost.Lines("tap MenuProvider.CloseMenu MenuPackage", "wait 0.3", "open MenuPackage", "wait 0.3");   // now it shows GET
+            foreach (string flag in new[] { "minePack", "crewPack", "shipPack" })
+                Assert.Equal(1, User.GetFlag(flag));
+            GameHost.Lines("tap MenuProvider.CloseMenu MenuPackage", "wait 0.3", "open MenuPackage", "wait 0.3");   // now they show GET
             int mineral = User.mineralMineData.mineNum.Val, gas = User.gasMineData.mineNum.Val;
             string screen = GameHost.Lines("tap UIPackageMinePack.ButtonAct_Get", "wait 0.3", "screen");
             Assert.Equal(800, User.gem.Val);
@@ -125,6 +127,28 @@ namespace Tests
             Assert.Equal(2, User.GetFlag("minePack"));
             GameHost.Lines("tap UIPackageMinePack.ButtonAct_Get", "wait 0.3");  // flag 2: nothing more
             Assert.Equal(800, User.gem.Val);
+
+            // The crew pack: an A-grade and then an S-grade crew member, each picked and confirmed.
+            int crews = User.crewList.Count;
+            GameHost.Lines("tap UIPackageCrewPack.ButtonAct_Get", "wait 0.3", "tap MenuDialogueGetPackage.ButtonActSelect 0", "wait 0.3");
+            Assert.Contains("(0/1)</color>\nCREW 01\nA\nCREW 02", Screen());   // one A-grade pick among the seven
+            GameHost.Lines("tap MenuDialogueSelectCrew.ButtonAct_SelectCrew 0", "tap MenuDialogueSelectCrew.ButtonAct_Confirm", "wait 0.3",
+                "tap MenuDialogueSelectCrew.ButtonAct_SelectCrew 6", "tap MenuDialogueSelectCrew.ButtonAct_Confirm", "wait 0.3");
+            Assert.Equal(new[] { "crew-01", "crew-07" }, User.crewList.Skip(crews).Select(c => c.crewId));
+            // The ship pack: an S-grade blueprint, then one of three ships.
+            int ships = User.shipList.Count;
+            GameHost.Lines("tap UIPackageShipPack.ButtonAct_Get", "wait 0.3", "tap MenuDialogueGetPackage.ButtonActSelect 0", "wait 0.3",
+                "tap MenuDialoguePackageBPrint.ButtonActSelect 0", "wait 0.3",
+                "tap MenueDlgSelectShipSlot#2.ButtonAct_Select", "tap MenuDialogueSelectShip.ButtonAct_Confirm", "wait 2");
+            Assert.Equal(new[] { "s-missile-01" }, User.shipList.Skip(ships).Select(s => s.shipId));
+            Assert.Equal(1800, User.gem.Val);
+
+            // Saved (a reload would sync the flags again from the stand-in store, which keeps no receipt across runs).
+            var saved = (UserData)DCFileManager.readFileData(DCFileManager.userID + "userData").FileBody;
+            Assert.Equal(2, saved.GetFlag("crewPack"));
+            Assert.Equal(2, saved.GetFlag("shipPack"));
+            Assert.Equal(crews + 2, saved.crewList.Count);
+            Assert.Equal(ships + 1, saved.shipList.Count);
         }
 
         [Fact]

@@ -51,7 +51,10 @@ namespace Tests
             Assert.Equal(3, arriving.Count);
             Assert.Empty(User.crewMarketList);
 
-            string screen = Run(OpenHiring, new[] { "tap UICrewHiring.ButtonAct_Append", "tap UICrewMarketAppend.ButtonAct_Append", "wait 0.5",
+            // Nothing selected: no HIRE.
+            Assert.Contains("no button: UICrewHiring.ButtonAct_HireCrew", Run(OpenHiring, new[] { "tap UICrewHiring.ButtonAct_HireCrew" }));
+
+            string screen = GameHost.Lines(new[] { "tap UICrewHiring.ButtonAct_Append", "tap UICrewMarketAppend.ButtonAct_Append", "wait 0.5",
                 "tap CrewSimpleEntity.ButtonAct_Select", "screen" });
             Assert.Equal(arriving, User.crewMarketList);
             Assert.Equal(0, User.crewMarketState.Val);

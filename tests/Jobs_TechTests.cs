@@ -39,11 +39,17 @@ namespace Tests
         [Fact]
         public void J21_NoLevelUpWhileOneRunsAtMaxLevelOrWithoutTheCost()
         {
-            GameHost.Boot();
+            string data = GameHost.Boot();
             User.techLaser.currentLevel.Val = 9;
             GameHost.Lines("open MenuPartBuild", "wait 0.5", "tap UITechEntity#1.ButtonAct_LevelUp");
             int mineral = User.mineral.Val;
             Assert.Contains("no button", GameHost.Lines("tap UITechEntity#1.ButtonAct_LevelUp"));
+            Assert.Equal(mineral, User.mineral.Val);
+
+            // Still refused after a reload while it runs.
+            GameHost.Lines("wait 2", "quit");
+            GameHost.Boot(data);
+            Assert.Contains("no button", GameHost.Lines("open MenuPartBuild", "wait 0.5", "tap UITechEntity#1.ButtonAct_LevelUp"));
             Assert.Equal(mineral, User.mineral.Val);
             GameHost.Lines("wait 547");
             Assert.Equal(10, User.techLaser.currentLevel.Val);

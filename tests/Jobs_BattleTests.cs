@@ -34,7 +34,7 @@ namespace Tests
             {
                 lines.AddRange(new[] { "wait 1", "open MenuPartBuild", "tap UIPartBuild.SelectParts p-laser-01", "tap UIPartBuild.ButtonAct_UnlockItem",
                     "tap UIPartBuild.SelectParts p-laser-01" });
-                lines.AddRange(Times(ships, "tap UIPartBuild.ButtonAct_BuildPart", "wait 31", "tap UIPartBuild.ButtonAct_BuildPart"));
+                lines.AddRange(Times(ships, "tap UIPartBuild.ButtonAct_BuildPart", "wait 31"));
                 lines.AddRange(new[] { "wait 1", "open MenuShipHangarAdv", "tap MenuShipHangarAdv.SwitchState hangar", "tap MenuShipHangarAdv.SwitchState partsAssign" });
                 lines.AddRange(Times(ships, "tap DragToObjectRotSnap.MoveToPage PAGE", "wait 1", "tap UIShipHangarAdv.AssignParts 0 p-laser-01"));
                 lines.Add("tap MenuShipHangarAdv.Close");
@@ -59,6 +59,9 @@ namespace Tests
                 Assert.True(user.AutoAssignToFormation(ship.shipUId, user.currentFleetNum.Val));
             }
         }
+
+        /// <summary>A PvP score as the PvP screen's slots write it.</summary>
+        static string Score(int score) => string.Format("{0:N0} <size=26>PTS</size>", score);
 
         static SpaceShipMaker Maker => CosmicRuler.Instance.ssMaker;
 
@@ -145,7 +148,8 @@ namespace Tests
             Assert.Contains("50", dialog);
             Assert.Contains("event: YES", GameHost.Lines("tap MenuDialogueGameOverAgain.ButtonActSelect 1", "wait 0.5"));
             Assert.Equal(250, user.gem.Val);
-            GameHost.Lines("tap FsmCampaign.RetrayGame", "wait 1");
+            Assert.Contains("0/2", GameHost.Lines("tap FsmCampaign.RetrayGame", "screen"));   // the retried goal keeps its count
+            GameHost.Lines("wait 1");
             Assert.Equal(1, GameData.playerFleet.GetComponent<SpaceFleetDataManager>().GetCount());
 
             // The recovery is offered once a battle: the next loss goes straight on (NO).
@@ -166,11 +170,15 @@ namespace Tests
         public void J8_PvPSurvival_AgainstTheServersOpponents_RanksAndScoresTheBattle()
         {
             GameHost.Boot();
-            Random.InitState(11);
+            Random.InitState(1);
             ArrangeFleet("s-laser-03", "s-laser-03", "s-laser-03");
             var user = DataClass.Instance.userData;
             Assert.Equal(0, user.selectedSuvivalMode);
             Assert.Equal(0, user.selectedSuvivalField);
+            // The PvP screen shows its tip on the first visit and both scores.
+            string screen = GameHost.Lines("open MenuVsModeSelect", "screen");
+            Assert.Contains(Localization.Get("tip-pvp"), screen);
+            Assert.Contains(Score(0), screen);
 
             GameHost.Lines("tap DataClass.IsCurrentFleetAbleToBattle", "tap FsmMain.ShipBonusDataUpdate", "tap FsmMain.SetPVPEnemyAvgStat", "tap FsmMain.FakeUserData",
                 "tap GameControl.PushFsmEntity FsmPVPSurvival", "tap FsmPVPSurvival.GameInit", "tap FsmPVPSurvival.GameIntroDlg",
@@ -181,14 +189,15 @@ namespace Tests
             Assert.Equal(3, Maker.spaceShipList.Count(f => f != GameData.playerFleet));
             Assert.All(Maker.spaceShipList.Where(f => f != GameData.playerFleet), f => Assert.NotNull(f.GetComponent<AIManager>().shipInfo));
 
-            // Even stats on both sides (the opponents take the fleet's averages): this seed loses the fleet.
+            // Even stats on both sides (the opponents take the fleet's averages): this seed loses the fleet third.
             Assert.Equal("GAMEOVER", WaitForTheOutcome());
             int rank = GameData.currentStageShip.Val;   // the fleets still there, the player's included
-            Assert.InRange(rank, 2, 4);
+            Assert.Equal(3, rank);
             GameHost.Lines("tap FsmPVPSurvival.BattleEnd false");
             Assert.Equal(rank, GameData.lastRank);
-            Assert.Equal(rank == 2 ? 500 : rank == 3 ? 300 : 0, user.pvpSurvivalScore.Val);
+            Assert.Equal(300, user.pvpSurvivalScore.Val);   // rank 2 scores 500, 3 300
             Assert.Equal(1, user.GetFlag("firstPVPLose"));
+            Assert.Contains(Score(300), GameHost.Lines("tap FsmMain.SaveUserData", "open MenuVsModeSelect", "screen"));
         }
 
         [Fact]
@@ -199,6 +208,7 @@ namespace Tests
             ArrangeFleet("s-laser-03", "s-laser-03", "s-laser-03");
             var user = DataClass.Instance.userData;
             int gems = user.gem.Val;
+            Assert.Contains(Score(0), GameHost.Lines("open MenuVsModeSelect", "screen"));
 
             GameHost.Lines("tap DataClass.IsCurrentFleetAbleToBattle", "tap FsmMain.ShipBonusDataUpdate", "tap FsmMain.SetPVPEnemyAvgStat", "tap FsmMain.FakeUserData",
                 "tap GameControl.PushFsmEntity FsmPVPTeam", "tap FsmPVPTeam.GameInit", "tap FsmPVPTeam.GameIntroDlg", "tap FsmPVPTeam.GameIntro",
@@ -215,6 +225,7 @@ namespace Tests
             Assert.True(kills > 0);
             GameHost.Lines("tap FsmPVPTeam.BattleEnd false");
             Assert.Equal(kills * 5, user.pvpTeamBattleScore.Val);
+            Assert.Contains(Score(kills * 5), GameHost.Lines("tap FsmMain.SaveUserData", "open MenuVsModeSelect", "screen"));
 
             // The first loss pays AppData's reward once (flag 1 -> 2), then asks for a review.
             Assert.Equal(1, user.GetFlag("firstPVPLose"));

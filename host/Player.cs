@@ -133,8 +133,10 @@ namespace Host
             if (hash >= 0) { nth = int.Parse(typeName.Substring(hash + 1), CultureInfo.InvariantCulture); typeName = typeName.Substring(0, hash); }
             var type = GameType(typeName) ?? throw new ArgumentException("no type " + typeName);
             string[] args = words.Skip(1).ToArray();
+            // A touch handler (IBeginDragHandler.OnBeginDrag, IDropHandler.OnDrop ...) gets the pointer's event data.
             var method = type.GetMethods(BindingFlags.Instance | BindingFlags.Public)
-                .Where(m => m.Name == methodName && m.GetParameters().Count(p => !p.IsOptional) <= args.Length && m.GetParameters().Length >= args.Length)
+                .Concat(type.GetInterfaces().Where(i => i.Namespace == "UnityEngine.EventSystems").SelectMany(i => i.GetMethods()))
+                .Where(m => m.Name == methodName && m.GetParameters().Count(p => !p.IsOptional && !IsEventData(p)) <= args.Length && m.GetParameters().Count(p => !IsEventData(p)) >= args.Length)
                 .OrderBy(m => m.GetParameters().Length).FirstOrDefault()
                 ?? throw new MissingMethodException(typeName, methodName);
             var active = new List<Component>();
@@ -160,10 +162,13 @@ namespace Host
             var ps = method.GetParameters();
             var values = new object[ps.Length];
             for (int i = 0; i < ps.Length; i++)
-                values[i] = i < args.Length ? Convert(args[i], ps[i].ParameterType) : ps[i].DefaultValue;
+                values[i] = IsEventData(ps[i]) ? new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current)
+                    : i < args.Length ? Convert(args[i], ps[i].ParameterType) : ps[i].DefaultValue;
             object result = method.Invoke(target, values);
             if (method.ReturnType != typeof(void)) output.WriteLine("-> " + System.Convert.ToString(result, CultureInfo.InvariantCulture));
         }
+
+        static bool IsEventData(ParameterInfo p) => typeof(UnityEngine.EventSystems.BaseEventData).IsAssignableFrom(p.ParameterType);
 
         static void CollectActive(Transform t, Type type, List<Component> result)
         {

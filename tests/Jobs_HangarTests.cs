@@ -133,8 +133,11 @@ namespace Tests
             var ship = HangarWithPartsAndCrew();
             var crew = User.crewList[0];
 
-            GameHost.Lines("tap MenuShipHangarAdv.SwitchState partsAssign", "wait 0.5",
-                "tap UIShipHangarAdv.AssignParts 0 p-laser-01", "tap UIShipHangarAdv.AssignParts 1 p-laser-01");
+            // The first laser is dragged from the list's first tile onto the ship's first slot; a tap on the tile opens its detail.
+            string detail = GameHost.Lines("tap MenuShipHangarAdv.SwitchState partsAssign", "wait 0.5",
+                "tap UIPartsSlot#1.OnBeginDrag", "tap UIShipPartsSlot#1.OnDrop", "tap UIPartsSlot#1.OnEndDrag",
+                "tap UIShipHangarAdv.AssignParts 1 p-laser-01", "tap UIPartsSlot#1.ButtonAct_Select", "screen");
+            Assert.Contains("ATK +5(+5%)", detail);
             Assert.Equal(new[] { "p-laser-01", "p-laser-01" }, ship.weaponList);
             Assert.Equal(0, User.itemCountDict["p-laser-01"]);
             GameHost.Lines("tap UIShipHangarAdv.DetachParts 0", "tap UIShipHangarAdv.SwitchParts 1 0");
@@ -161,11 +164,17 @@ namespace Tests
             var ship = HangarWithPartsAndCrew();
             DataClass.Instance.PlayerGetRewardCrew(0, new[] { 0 });
             CrewData first = User.crewList[0], second = User.crewList[1];
-            User.unlockedItemList.Add("p-laser-02");
             User.itemCountDict["p-laser-02"] = 1;
 
+            // p-laser-02 is unlocked from the list's second tile; its UNLOCK then gives way to BUILD.
             GameHost.Lines("tap MenuShipHangarAdv.SwitchState partsAssign", "wait 0.5",
-                "tap UIShipHangarAdv.AssignParts 0 p-pulse-01", "tap UIShipHangarAdv.AssignParts 0 p-laser-01");
+                "tap UIPartsSlot#2.ButtonAct_Select", "tap UIPartsListSub.ButtonAct_UnlockItem");
+            int mineral = User.mineral.Val;
+            Assert.Contains("p-laser-02", User.unlockedItemList);
+            Assert.Contains("no button", GameHost.Lines("tap UIPartsListSub.ButtonAct_UnlockItem"));
+            Assert.Equal(mineral, User.mineral.Val);
+
+            GameHost.Lines("tap UIShipHangarAdv.AssignParts 0 p-pulse-01", "tap UIShipHangarAdv.AssignParts 0 p-laser-01");
             Assert.Equal("p-laser-01", ship.weaponList[0]);
             GameHost.Lines("tap UIShipHangarAdv.AssignParts 0 p-laser-02");
             Assert.Equal("p-laser-02", ship.weaponList[0]);

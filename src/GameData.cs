@@ -184,15 +184,9 @@ public static class GameData
             teamFleets.Add(fleet);
     }
 
-    /// <summary>
-    /// Removes the fleet; a destroyed fleet passed as null removes every destroyed entry.
-    /// </summary>
     public static void RemoveTeamFleet(Transform fleet)
     {
-        if (fleet == null)
-            teamFleets.RemoveAll(t => t == null);
-        else
-            teamFleets.Remove(fleet);
+        teamFleets.Remove(fleet);
     }
 
     public static void ClearTeamFleet()

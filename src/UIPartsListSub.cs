@@ -419,6 +419,7 @@ public class UIPartsListSub : MonoBehaviour
 			partDetailUI.Refresh();
 			
 			DCUtility.soundPopAtOrigin("get");
+			DataClass.Instance.SaveUserData();
 		}
 		else
 		{

@@ -237,5 +237,20 @@ namespace Tests
             Assert.Equal(gems + AppData.Instance.firstPVPLoseReward.rewardNum, user.gem.Val);
             Assert.Contains("NEXT", PlayMakerFSM.SentEvents);
         }
+
+        [Fact]
+        public void J9_DestroyedAlliesLeaveTheRadarsListOneEntryAtATime()
+        {
+            GameHost.Boot();
+            GameData.playerFleet = new GameObject("player").transform;
+            var allies = Enumerable.Range(0, 3).Select(i => new GameObject("ally" + i).transform).ToArray();
+            foreach (var ally in allies) GameData.AddTeamFleet(ally);
+            new GameObject("enemy").AddComponent<TrackingPointForMap>().transform.position = new Vector3(5000, 0, 0);
+            Object.Destroy(allies[0].gameObject);
+            Object.Destroy(allies[2].gameObject);
+            GameHost.Lines("wait 0.1");
+            Assert.Empty(StandIn.Engine.Exceptions);
+            Assert.Equal(1, GameData.GetCountFromTeamFleetList());
+        }
     }
 }

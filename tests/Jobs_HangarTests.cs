@@ -160,15 +160,16 @@ namespace Tests
         [Fact]
         public void J18_NoStockNoSeatForABusyCrewMemberAndWhatIsReplacedOrDismissedGoesBack()
         {
-            GameHost.Boot();
+            string data = GameHost.Boot();
             var ship = HangarWithPartsAndCrew();
             DataClass.Instance.PlayerGetRewardCrew(0, new[] { 0 });
             CrewData first = User.crewList[0], second = User.crewList[1];
             User.itemCountDict["p-laser-02"] = 1;
 
-            // p-laser-02 is unlocked from the list's second tile; its UNLOCK then gives way to BUILD.
-            GameHost.Lines("tap MenuShipHangarAdv.SwitchState partsAssign", "wait 0.5",
-                "tap UIPartsSlot#2.ButtonAct_Select", "tap UIPartsListSub.ButtonAct_UnlockItem");
+            // p-laser-02 is unlocked from the list's second tile; no BUILD shows before, and UNLOCK then gives way to BUILD.
+            GameHost.Lines("tap MenuShipHangarAdv.SwitchState partsAssign", "wait 0.5", "tap UIPartsSlot#2.ButtonAct_Select");
+            Assert.Contains("no button", GameHost.Lines("tap UIPartsListSub.ButtonAct_BuildPart"));
+            GameHost.Lines("tap UIPartsListSub.ButtonAct_UnlockItem");
             int mineral = User.mineral.Val;
             Assert.Contains("p-laser-02", User.unlockedItemList);
             Assert.Contains("no button", GameHost.Lines("tap UIPartsListSub.ButtonAct_UnlockItem"));
@@ -194,6 +195,10 @@ namespace Tests
             GameHost.Lines("tap UIShipHangarAdv.DismissCrew 0");
             Assert.Equal("", ship.crewList[0]);
             Assert.Equal(CrewState.Standby, second.state);
+
+            GameHost.Boot(data);
+            Assert.Contains("p-laser-02", User.unlockedItemList);
+            Assert.Equal(mineral, User.mineral.Val);
         }
 
         /// <summary>The part build screen on the detail of an unlocked part.</summary>

@@ -36,7 +36,8 @@ namespace Tests
                     "tap UIPartBuild.SelectParts p-laser-01" });
                 lines.AddRange(Times(ships, "tap UIPartBuild.ButtonAct_BuildPart", "wait 31"));
                 lines.AddRange(new[] { "wait 1", "open MenuShipHangarAdv", "tap MenuShipHangarAdv.SwitchState hangar", "tap MenuShipHangarAdv.SwitchState partsAssign" });
-                lines.AddRange(Times(ships, "tap DragToObjectRotSnap.MoveToPage PAGE", "wait 1", "tap UIShipHangarAdv.AssignParts 0 p-laser-01"));
+                lines.AddRange(Times(ships, "tap DragToObjectRotSnap.MoveToPage PAGE", "wait 1",
+                    "tap UIPartsSlot#1.OnBeginDrag", "tap UIShipPartsSlot#1.OnDrop", "tap UIPartsSlot#1.OnEndDrag"));
                 lines.Add("tap MenuShipHangarAdv.Close");
             }
             lines.AddRange(new[] { "wait 1", "open MenuFormation", "tap UIShipAssignList.Init" });
@@ -106,6 +107,7 @@ namespace Tests
             string data = GameHost.Boot();
             var user = DataClass.Instance.userData;
             GameHost.Lines(BuildFleet(3, true));
+            Assert.All(user.shipList, s => Assert.Equal("p-laser-01", s.weaponList[0]));
             int gems = user.gem.Val, expBefore = user.playerLevel.Exp;
             Random.InitState(1);
 

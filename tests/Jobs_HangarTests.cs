@@ -145,7 +145,8 @@ namespace Tests
             Assert.Equal(1, User.itemCountDict["p-laser-01"]);
 
             GameHost.Lines("tap UIShipHangarAdv.ButtonAct_SwitchFullSlotMode", "tap UIShipHangarAdv.ButtonAct_SwitchFullSlotMode",
-                "tap MenuShipHangarAdv.SwitchState crewAssign", "wait 0.5", "tap UICrewSlot#1.ButtonAct_Select", "tap UICrewListSub.ButtonAct_AssignCrew");
+                "tap MenuShipHangarAdv.SwitchState crewAssign", "wait 0.5",
+                "tap UICrewSlot#1.OnBeginDrag", "tap UIShipPartsSlot#1.OnDrop", "tap UICrewSlot#1.OnEndDrag");
             Assert.Equal(crew.crewUId, ship.crewList[0]);
             Assert.Equal(CrewState.OnBoard, crew.state);
             Assert.Equal(ship.shipUId, crew.onBoardUId);

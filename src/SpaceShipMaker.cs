@@ -403,8 +403,10 @@ public class SpaceShipMaker : MonoBehaviour
         if (ruler == null || ruler.shipPositionList.Count == 0)
             return;
 
-        PlaceAt(fleet, ruler.shipPositionList[0]);
-        ruler.shipPositionList.RemoveAt(0);
+        // The player's side fills its row from the front; the enemy team takes the other side's row from the back.
+        int cell = teamOfShip[fleet] == DCTeamType.enemy ? ruler.shipPositionList.Count - 1 : 0;
+        PlaceAt(fleet, ruler.shipPositionList[cell]);
+        ruler.shipPositionList.RemoveAt(cell);
     }
 
     void PlaceAt(Transform fleet, Vector3 pos)

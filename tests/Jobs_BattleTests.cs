@@ -214,8 +214,12 @@ namespace Tests
 
             GameHost.Lines("tap DataClass.IsCurrentFleetAbleToBattle", "tap FsmMain.ShipBonusDataUpdate", "tap FsmMain.SetPVPEnemyAvgStat", "tap FsmMain.FakeUserData",
                 "tap GameControl.PushFsmEntity FsmPVPTeam", "tap FsmPVPTeam.GameInit", "tap FsmPVPTeam.GameIntroDlg", "tap FsmPVPTeam.GameIntro",
-                "tap FsmPVPTeam.TeamCreate", "tap FsmPVPTeam.EnemyCreate", "tap FsmPVPTeam.GameReady", "tap FsmPVPTeam.BattleStart",
-                "tap FsmPVPTeam.GameGoalStart", "tap BattleShipController.SetTarget 0,0,0");
+                "tap FsmPVPTeam.TeamCreate", "tap FsmPVPTeam.EnemyCreate");
+            // Allies start in the player's row, every enemy fleet in the other side's row.
+            float row = GameData.playerFleet.position.z;
+            Assert.All(Maker.spaceShipList.Skip(1).Take(2), f => Assert.Equal(row, f.position.z, 1));
+            Assert.All(Maker.spaceShipList.Skip(3), f => Assert.NotEqual(row, f.position.z, 1));
+            GameHost.Lines("tap FsmPVPTeam.GameReady", "tap FsmPVPTeam.BattleStart", "tap FsmPVPTeam.GameGoalStart", "tap BattleShipController.SetTarget 0,0,0");
             Assert.Equal(2, GameData.isPVPMode);
             Assert.Equal("pvp-team-01", GameData.currentStageConst.id);
             Assert.Equal(2, Maker.GetShipCountAtTeam(DCTeamType.alliance));

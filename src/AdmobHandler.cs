@@ -70,13 +70,13 @@ public class AdmobHandler : MonoBehaviour
     }
 
     /// <summary>
-    /// The interstitial is requested only after the reward video has loaded. If it never loads,
-    /// this loops every frame and no interstitial is requested.
+    /// The interstitial is requested only after the reward video request has finished, whether it
+    /// loaded or failed.
     /// </summary>
     IEnumerator WaitRequestAllAds()
     {
         RequestRewardVideo();        
-        while( !RewardBasedVideoAd.Instance.IsLoaded() )
+        while( loadedReward )
         {
             yield return null;
         }

@@ -31,7 +31,7 @@ namespace ArabicSupport
 				string text2 = string.Empty;
 				foreach (string text3 in array)
 				{
-					if (char.IsLower(text3.ToLower()[text3.Length / 2]))
+					if (text3.Length > 0 && char.IsLower(text3.ToLower()[text3.Length / 2]))
 					{
 						// The pending run is shaped before the cased word is appended, so word
 						// order is kept.

@@ -368,9 +368,9 @@ public class CosmicRuler : MonoBehaviour {
         List<Vector3> objectRact = new List<Vector3>();
         for (int z = 0; z < boxCnt; z++)
         {
-            // The first and last grid lines (x = 0 and boxCnt-1) are left free of obstacles
-            // because the two team spawn rows go there.
-            for (int x = 1; x < boxCnt - 1; x++)
+            // The first grid line (x = 0) and the last two (boxCnt-2 and boxCnt-1) are left free
+            // of obstacles because the two team spawn rows go there.
+            for (int x = 1; x < boxCnt - 2; x++)
             {
                 if (z < isFirst || z > isEnd || x < isFirst || x > isEnd)
                 {

@@ -9,6 +9,8 @@ public class DCButtonToOpenURL : DCButtonToAction {
 	{
 		string selectUrl = string.Empty;
 		selectUrl = url;
+		if (Application.platform == RuntimePlatform.IPhonePlayer && !string.IsNullOrEmpty(url_ios))
+			selectUrl = url_ios;
 		
 		Application.OpenURL(selectUrl);
 		

@@ -215,6 +215,10 @@ public class DCFileData
 		{
 			hashtableVersionUpdate(fileBody as Hashtable, newBody as Hashtable);
 		}
+		else if (fileBody.GetType() == typeof(Dictionary<string, Hashtable>))
+		{
+			dicHashtableVersionUpdata(fileBody as Dictionary<string, Hashtable>, newBody as Dictionary<string, Hashtable>);
+		}
 	}
 	
 	void hashtableVersionAppend(Hashtable oldData, Hashtable newData)

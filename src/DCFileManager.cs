@@ -574,6 +574,9 @@ public static class DCFileManager {
 		DESCryptoServiceProvider des = new DESCryptoServiceProvider();
 		
 		TextAsset textAsset = Resources.Load(filename, typeof(TextAsset)) as TextAsset;
+		if(textAsset == null) {
+			return default(T);
+		}
 		
 		using(Stream s = new MemoryStream(textAsset.bytes))
 		using(CryptoStream cryptoStream = new CryptoStream(s

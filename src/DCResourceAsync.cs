@@ -42,7 +42,7 @@ public class DCResourceAsync : MonoBehaviour {
         }
 
         public ResourceRequest LoadAsync() {
-            // Only these five types get a request; for any other type _request stays null.
+            // These five types get a typed request; any other type is loaded by its Type.
             switch (_type.Name) {
                 case "GameObject":
                     _request = Resources.LoadAsync<GameObject>(_path);
@@ -60,6 +60,7 @@ public class DCResourceAsync : MonoBehaviour {
                     _request = Resources.LoadAsync<AudioClip>(_path);
                     break;
                 default:
+                    _request = Resources.LoadAsync(_path, _type);
                     break;
             }
             return _request;

@@ -40,7 +40,7 @@ public static class DCUtility
         string uid = prefix;
         // Adds a time-based number, a running counter padded to four digits, then strips dots and
         // minus signs. Uniqueness relies on the counter, which resets when the app restarts.
-        uid += Mathf.FloorToInt((float)(DateTime.Now.ToOADate() - 43333) * 1000000f).ToString();
+        uid += ((long)Math.Floor((DateTime.Now.ToOADate() - 43333) * 1000000d)).ToString();
         uid += uidPrefixCount.ToString("0000");
         uid = uid.Replace(".", string.Empty);
         uid = uid.Replace("-", string.Empty);
@@ -184,7 +184,7 @@ public static class DCUtility
             // Truncates the fraction to underDotLength digits without rounding.
             underDot = Mathf.Floor(underDot * Mathf.Pow(10, underDotLength));
 
-            text.AppendFormat(".{0:D" + underDotLength + "}", underDot);
+            text.AppendFormat(".{0:D" + underDotLength + "}", (int)underDot);
         }
         else
         {
@@ -238,7 +238,7 @@ public static class DCUtility
 
             if (underDot > 0)
             {
-                text.AppendFormat(".{0:D" + underDotLength + "}s", underDot);
+                text.AppendFormat(".{0:D" + underDotLength + "}s", (int)underDot);
             }
         }
         else
@@ -297,7 +297,7 @@ public static class DCUtility
 
             if (underDot > 0)
             {
-                text.AppendFormat(".{0:D" + underDotLength + "}초", underDot);
+                text.AppendFormat(".{0:D" + underDotLength + "}초", (int)underDot);
             }
         }
         else
@@ -348,7 +348,7 @@ public static class DCUtility
             float underDot = seconds - Mathf.Floor(seconds);
             underDot = Mathf.Floor(underDot * Mathf.Pow(10, underDotLength));
 
-            timeText.AppendFormat(".{0:D" + underDotLength + "}", underDot);
+            timeText.AppendFormat(".{0:D" + underDotLength + "}", (int)underDot);
         }
         else
         {
@@ -396,7 +396,7 @@ public static class DCUtility
             float underDot = seconds - Mathf.Floor(seconds);
             underDot = Mathf.Floor(underDot * Mathf.Pow(10, underDotLength));
 
-            timeText.AppendFormat(".{0:D" + underDotLength + "}s", underDot);
+            timeText.AppendFormat(".{0:D" + underDotLength + "}s", (int)underDot);
         }
         else
         {

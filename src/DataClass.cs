@@ -666,9 +666,9 @@ public class DataClass : MonoBehaviour
                 int intervalM = interval / 60;
                 ActionResIncoming(intervalM, adBoostRemain, adExpBoostRemain, dayBoostRemain, dayExpBoostRemain);
 
-                // Restarts the record at its build start time while refreshing the boost minutes
-                // left.
-                br._options[0] = MakeMineOptionString(br._buildStartTime);
+                // Moves the record start past the whole minutes just paid while refreshing the
+                // boost minutes left.
+                br._options[0] = MakeMineOptionString(DateTime.FromOADate(st).AddMinutes(intervalM).ToOADate());
             }
         }
     }
@@ -731,14 +731,14 @@ public class DataClass : MonoBehaviour
 
         // Income without any boost, capped at mine capacity; the toast reports this figure while
         // the history event reports the boosted total.
-        int minNoneBonus = Mathf.Min(userData.mineral.Val + Mathf.RoundToInt(minePerMin * interval), userData.mineralMineData.GetCapacity());
-        int masNoneBonus = Mathf.Min(userData.gas.Val + Mathf.RoundToInt(gasPerMin * interval), userData.gasMineData.GetCapacity());
+        int minNoneBonus = Mathf.Max(userData.mineral.Val, Mathf.Min(userData.mineral.Val + Mathf.RoundToInt(minePerMin * interval), userData.mineralMineData.GetCapacity()));
+        int masNoneBonus = Mathf.Max(userData.gas.Val, Mathf.Min(userData.gas.Val + Mathf.RoundToInt(gasPerMin * interval), userData.gasMineData.GetCapacity()));
 
         // The unclamped sum can exceed capacity; the Min caps it. Ad and day mine boosts add
         // minePerMin * bonus per boosted minute on top of base income. Example: 2 per min over 30
         // min with bonus 1 and 10 ad-boost minutes gives 60 + 20 = 80 before the cap.
-        int min = Mathf.Min(userData.mineral.Val + Mathf.RoundToInt(minePerMin * interval) + Mathf.RoundToInt(minePerMin * boostBonus * adBoostCount) + Mathf.RoundToInt(minePerMin * dayBoostCount * boostBonus2), userData.mineralMineData.GetCapacity());
-        int mas = Mathf.Min(userData.gas.Val + Mathf.RoundToInt(gasPerMin * interval) + Mathf.RoundToInt(gasPerMin * boostBonus * adBoostCount) + Mathf.RoundToInt(gasPerMin * dayBoostCount * boostBonus2), userData.gasMineData.GetCapacity());
+        int min = Mathf.Max(userData.mineral.Val, Mathf.Min(userData.mineral.Val + Mathf.RoundToInt(minePerMin * interval) + Mathf.RoundToInt(minePerMin * boostBonus * adBoostCount) + Mathf.RoundToInt(minePerMin * dayBoostCount * boostBonus2), userData.mineralMineData.GetCapacity()));
+        int mas = Mathf.Max(userData.gas.Val, Mathf.Min(userData.gas.Val + Mathf.RoundToInt(gasPerMin * interval) + Mathf.RoundToInt(gasPerMin * boostBonus * adBoostCount) + Mathf.RoundToInt(gasPerMin * dayBoostCount * boostBonus2), userData.gasMineData.GetCapacity()));
         int minbefore = userData.mineral.Val;
         int masbefore = userData.gas.Val;
 

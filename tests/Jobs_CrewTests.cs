@@ -244,6 +244,12 @@ namespace Tests
             Assert.Equal(gasPaid + Mathf.RoundToInt(perMin) + Mathf.RoundToInt(perMin * day), User.gas.Val);
             Assert.Contains(string.Format("{0}/{1}", mineral.GetCapacity().longToSimple(true), mineral.GetCapacity().longToSimple(true)),
                 GameHost.Lines("open MenuResourceTab", "wait 0.5", "tap UIResourceTab.StateChange", "wait 0.5", "screen"));
+
+            // Above capacity, as after a reward: a payout keeps what is there.
+            User.mineral.Val = mineral.GetCapacity() + 500;
+            AwayMinutes(1);
+            GameHost.Lines("wait 61");
+            Assert.Equal(mineral.GetCapacity() + 500, User.mineral.Val);
         }
 
         [Fact]

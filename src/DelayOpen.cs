@@ -26,7 +26,7 @@ public class DelayOpen : MonoBehaviour {
             anchor.SetActive (true);
             // Grows from half size to full size over 0.2 s.
             anchor.transform.localScale = Vector3.one/2;
-            anchor.transform.DOScale(1, 0.2f);
+            anchor.transform.DOScale(1, 0.2f).SetUpdate(true);
         }
     }
 }

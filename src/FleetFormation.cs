@@ -108,7 +108,7 @@ public class FleetFormation : MonoBehaviour {
                 damage.ionDef = userData.shipList[i].finalIonDef;
                 float shieldBuff = 0;
                 if (userData.shipList[i].CheckAddonShieldList(out shieldBuff))
-                    damage.FullHealthNShield(100f, shieldBuff * 50f);
+                    damage.FullHealthNShield(sConst.fullHp, shieldBuff * 50f);
                 else
                     damage.FullHealthNShield(sConst.fullHp, 0);
 

@@ -298,7 +298,8 @@ namespace Tests
             var ship = PlayerFleet.GetTypeFleetShip<SpaceShipDamage>(0);
             var states = new System.Collections.Generic.List<int>();
             ship.stateChanged += states.Add;
-            Assert.Equal(100f, ship.currentHP);
+            float full = ConstData<StarShipConst>.dict["s-laser-03"].fullHp;
+            Assert.Equal(full, ship.currentHP);
             Assert.Equal(500f, ship.currentSP);      // shield addon 10 x 50
             Assert.Equal(0, ship.empDef);
             Assert.Equal(0, ship.ionDef);
@@ -309,11 +310,11 @@ namespace Tests
             Assert.Equal(500f, ship.currentSP);
             ship.Damage("EnemyShip01", "x", DCTeamType.enemy, 120f, DCDamageType.laser);
             Assert.Equal(380f, ship.currentSP);
-            Assert.Equal(100f, ship.currentHP);
+            Assert.Equal(full, ship.currentHP);
 
             // EMP passes the shield, loses the full defence, and stuns (state 1) when empDef fails.
             ship.Damage("EnemyShip01", "x", DCTeamType.enemy, 20f, DCDamageType.emp);
-            float hp = 100f - Mathf.Max(20 - def, 1);
+            float hp = full - Mathf.Max(20 - def, 1);
             Assert.Equal(380f, ship.currentSP);
             Assert.Equal(hp, ship.currentHP);
             Assert.Contains(1, states);

@@ -111,10 +111,13 @@ public class FsmMain : MonoBehaviour {
 		}
 		Debug.Log("cnt:" + cnt);
 		// Integer division by the number of placed ships; with no ships placed cnt is 0.
-		GameData.AvgAtk /= cnt;
-		GameData.AvgDef /= cnt;
-		GameData.AvgEvade /= cnt;
-		GameData.AvgHP /= cnt;
+		if(cnt > 0)
+		{
+			GameData.AvgAtk /= cnt;
+			GameData.AvgDef /= cnt;
+			GameData.AvgEvade /= cnt;
+			GameData.AvgHP /= cnt;
+		}
 		
 		Debug.Log(GameData.AvgAtk + "," + GameData.AvgDef + "," + GameData.AvgEvade + "," + GameData.AvgHP);
 		

@@ -47,7 +47,8 @@ public class ICloudManager : MonoBehaviour
 	public void SaveCloud(string strMessage)
 	{
 		Debug.Log ("UnityLog1");
-		iCloudSaveData (strMessage);
+		if(Application.isEditor == false)
+			iCloudSaveData (strMessage);
 	}
 
 	private Action<string, bool> selectAction;

@@ -82,6 +82,13 @@ public class MapNavigationUI : MonoBehaviour {
                     }
                 }
             }
+            else
+            {
+                for (int i = 0; i < points.Count; i++)
+                {
+                    points[i].SetActive(false);
+                }
+            }
         }
     }
 

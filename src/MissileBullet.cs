@@ -42,6 +42,8 @@ public class MissileBullet : Bullet
 		// of flying in step.
 		wobbleDuration = Random.Range(wobbleTimeRange.x, wobbleTimeRange.y);
 		state = State.Wobbling;
+		currentTime = 0f;
+		wobbleChangeTime = 0f;
 		// Pooled objects keep old values, so speed is reset here after a previous flight raised it
 		// to 200.
 		speed = 50;

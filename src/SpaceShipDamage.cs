@@ -293,9 +293,9 @@ public class SpaceShipDamage : MonoBehaviour
         //플레이어함선의 회피는 로직이 존재함
         if (ID.Equals("PlayerShip"))
         {
-            // Roll is 0–999 against a percentage capped at 75 or 90, so the real evade chance is
-            // at most 7.5% or 9%. Line damage is never evaded.
-            if (dmgType != DCDamageType.line && UnityEngine.Random.Range(0, 1000) < Mathf.Clamp(evade+GameData.bonusEvade+GameData.galaxyPenaltyEvade, 0, maxEvade))
+            // Roll is 0–99 against a percentage capped at 75 or 90, so the evade chance is
+            // at most 75% or 90%. Line damage is never evaded.
+            if (dmgType != DCDamageType.line && UnityEngine.Random.Range(0, 100) < Mathf.Clamp(evade+GameData.bonusEvade+GameData.galaxyPenaltyEvade, 0, maxEvade))
             {
                 //리포트 데이터
                 if (BattleReport.dict.ContainsKey(UID))
@@ -309,7 +309,7 @@ public class SpaceShipDamage : MonoBehaviour
         }
         else
         {
-            if (dmgType != DCDamageType.line && UnityEngine.Random.Range(0, 1000) < Mathf.Clamp(evade, 0, maxEvade))
+            if (dmgType != DCDamageType.line && UnityEngine.Random.Range(0, 100) < Mathf.Clamp(evade, 0, maxEvade))
                 return true;
         }
 

@@ -329,6 +329,10 @@ namespace Tests
             Assert.Contains(4, states);
             Assert.True(ship.currentSP > 0f);
 
+            // Evade is a chance in percent: at 50 about half the hits miss.
+            ship.evade = 50;
+            Assert.InRange(Enumerable.Range(0, 1000).Count(_ => ship.CheckEvade()), 400, 600);
+
             // Line damage is never evaded and passes the shield.
             Assert.DoesNotContain(true, Enumerable.Range(0, 500).Select(_ => ship.CheckEvade(DCDamageType.line)));
             float sp = ship.currentSP;

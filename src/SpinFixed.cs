@@ -33,7 +33,7 @@ public class SpinFixed : MonoBehaviour
         // both.
         if (Application.isPlaying && rigid != null)
         {
-            ApplyDelta(ignoreTimeScale ? realDelta : Time.smoothDeltaTime);
+            ApplyDelta(ignoreTimeScale ? Time.fixedUnscaledDeltaTime : Time.fixedDeltaTime);
         }
             
     }

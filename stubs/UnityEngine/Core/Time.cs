@@ -18,6 +18,7 @@ namespace UnityEngine
         public static float realtimeSinceStartup => s_Realtime;
         public static float smoothDeltaTime => s_SmoothDeltaTime;
         public static float fixedTime => s_FixedTime;
+        public static float fixedUnscaledDeltaTime => s_TimeScale > 0f ? s_FixedDeltaTime / s_TimeScale : 0f;
         public static float fixedDeltaTime { get => s_FixedDeltaTime; set => s_FixedDeltaTime = value > 0.0001f ? value : 0.0001f; }
         public static int frameCount => s_FrameCount;
         public static bool inFixedTimeStep => s_InFixedTimeStep;

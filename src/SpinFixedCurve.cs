@@ -35,7 +35,7 @@ public class SpinFixedCurve : MonoBehaviour
         {
             if (rigid != null)
             {
-                ApplyDelta(ignoreTimeScale ? realDelta : Time.smoothDeltaTime);
+                ApplyDelta(ignoreTimeScale ? Time.fixedUnscaledDeltaTime : Time.fixedDeltaTime);
             }
         }
         

@@ -30,7 +30,7 @@ public class SpinFixedInterval : MonoBehaviour
         // otherwise in Update.
         if (GetComponent<Rigidbody>() != null)
         {
-            timer += ignoreTimeScale ? realDelta : Time.smoothDeltaTime;
+            timer += ignoreTimeScale ? Time.fixedUnscaledDeltaTime : Time.fixedDeltaTime;
 
             if (timer > interval)
             {

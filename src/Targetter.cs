@@ -299,7 +299,8 @@ public class Targetter : MonoBehaviour
                 // hackingCompleteTime.
                 float preProgress = hackingTime;
                 hackingTime += Time.deltaTime;
-                hackingProgress.UpdateUI(Mathf.Clamp(hackingTime / hackingCompleteTime, 0, 1));
+                if (hackingProgress != null)
+                    hackingProgress.UpdateUI(Mathf.Clamp(hackingTime / hackingCompleteTime, 0, 1));
                 if (hackingTime >= hackingCompleteTime)
                 {
                     if (preProgress < hackingCompleteTime)
@@ -325,7 +326,8 @@ public class Targetter : MonoBehaviour
             // own hack.
             if (isHackingBlocked)
             {
-                hackingProgress.UpdateUI(fortressM.normalisedHackingTime);
+                if (hackingProgress != null)
+                    hackingProgress.UpdateUI(fortressM.normalisedHackingTime);
                 if (fortressM.normalisedHackingTime >= 1f)
                 {
                     MsgSend(1);
@@ -401,7 +403,14 @@ public class Targetter : MonoBehaviour
                 {
                     Touch touch = Input.GetTouch(i);
                     if (UnityEngine.EventSystems.EventSystem.current.IsPointerOverGameObject(touch.fingerId) || MenuProvider.Instance.GetActiveMenu("MenuMinimap"))
+                    {
+                        if (touchID == touch.fingerId && (touch.phase == TouchPhase.Ended || touch.phase == TouchPhase.Canceled))
+                        {
+                            isTouch = false;
+                            GameData.isFleetDrag = false;
+                        }
                         continue;
+                    }
                     switch (touch.phase)
                     {
                         case TouchPhase.Began:
@@ -426,6 +435,13 @@ public class Targetter : MonoBehaviour
                                         shipController.SetTarget(hit.point);
                                     }
                                 }
+                                isTouch = false;
+                                GameData.isFleetDrag = false;
+                            }
+                            break;
+                        case TouchPhase.Canceled:
+                            if (touchID == touch.fingerId)
+                            {
                                 isTouch = false;
                                 GameData.isFleetDrag = false;
                             }

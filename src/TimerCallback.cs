@@ -27,10 +27,11 @@ public class TimerCallback : MonoBehaviour
         {
             return;
         }
-        // The callback runs before the entry is removed, so during the callback the timer still
+        // The entry is removed before the callback runs, so during the callback the timer no longer
         // shows up in GetTimerIndex.
-        timerList[i].endCallback(timerList[i].timerName);
+        TimerEntity entity = timerList[i];
         timerList.RemoveAt(i);
+        entity.endCallback(entity.timerName);
     }
 
     public static void CancelTimer(string name)
@@ -78,14 +79,16 @@ public class TimerCallback : MonoBehaviour
         if (Time.realtimeSinceStartup >= nextUpdateTime)
         {
             nextUpdateTime = Time.realtimeSinceStartup + updateInterval;
-            // The loop runs backwards so RemoveAt does not skip entries. A callback that adds or
-            // removes timers can change which index gets removed.
+            // The loop runs backwards so RemoveAt does not skip entries. Each entry is removed before
+            // its callback runs, so a callback may add or remove timers.
             for (int i = timerList.Count - 1; i >= 0; i--)
             {
                 if (Time.realtimeSinceStartup >= timerList[i].endInRealTime)
                 {
-                    timerList[i].endCallback(timerList[i].timerName);
+                    TimerEntity entity = timerList[i];
                     timerList.RemoveAt(i);
+                    entity.endCallback(entity.timerName);
+                    i = Math.Min(i, timerList.Count);
                 }
             }
         }

@@ -94,10 +94,9 @@ public class UIFleetControl : MonoBehaviour
     {
         for (int i = 0; i < skillButtonData.Count; i++)
         {
-            if (!skillButtonData[i].CheckShipNOList())
+            if (!skillButtonData[i].CheckShipNOList() && i < skillButton.Length)
             {
-                // This assumes skillButton has at least as many entries as skillButtonData. Extra
-                // skill entries would go out of range.
+                // Skill entries beyond the skillButton array have no button to disable.
                 skillButton[i].DisabledButton();
             }
         }

@@ -72,7 +72,7 @@ public class UIInGameBoostSlot : MonoBehaviour
     }
     void OnDisable()
     {
-        if (!StartFlag.isStart || GameData.playerFleet == null)
+        if (!StartFlag.isStart)
             return;
 
         DataClass.Instance.OnPlayerFleetGetBoostItem.OnAction -= UpdateUI;

@@ -215,7 +215,7 @@ public class UIMinimap : MonoBehaviour
     {
         Vector3 mousePos = mouseclickPosition;
 
-        float sqrDist = Vector3.Distance(areaLine.position, mousePos);
+        float sqrDist = Vector3.Distance(areaLine.localPosition, mousePos);
 
         return sqrDist <= CosmicRuler.Instance.bfArea.GetCurrentRadius() * magnification;
     }
@@ -354,7 +354,7 @@ public class UIMinimap : MonoBehaviour
 
         // Inverse of the map projection: map units back to world units, then offset by the area
         // centre; map Y becomes world Z.
-        mouseclickPosition = (mouseclickPosition / magnification) + CosmicRuler.Instance.bfArea.myTf.position;
+        mouseclickPosition = (mouseclickPosition / magnification) + new Vector3(CosmicRuler.Instance.bfArea.myTf.position.x, CosmicRuler.Instance.bfArea.myTf.position.z, 0f);
 		
         GameData.playerFleet.GetComponent<BattleShipController>().SetMovePoint(new Vector3(mouseclickPosition.x, 0, mouseclickPosition.y));
         GameData.playerFleet.GetComponent<BattleShipController>().SetTarget(new Vector3(mouseclickPosition.x, 0, mouseclickPosition.y));
@@ -386,7 +386,7 @@ public class UIMinimap : MonoBehaviour
         GameData.warpData.ConsumeWarpGauge(false);
         GameData.playerFleet.GetComponent<BattleShipController>().OffMoveTarget();
 
-        mouseclickPosition = (mouseclickPosition / magnification) + CosmicRuler.Instance.bfArea.myTf.position;
+        mouseclickPosition = (mouseclickPosition / magnification) + new Vector3(CosmicRuler.Instance.bfArea.myTf.position.x, CosmicRuler.Instance.bfArea.myTf.position.z, 0f);
         GameData.playerFleet.GetComponent<SpaceFleetDataManager>().WarpSpaceShip(new Vector3(mouseclickPosition.x, 0, mouseclickPosition.y));
         MenuProvider.Instance.CloseMenu("MenuMinimap");
     }

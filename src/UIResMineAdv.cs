@@ -124,6 +124,8 @@ public class UIResMineAdv : MonoBehaviour
 	{
 		Instance = this;
 
+		_currentState = 0;
+
 		UIResMineAdv._isChange = false;
 
 		ud = DataClass.Instance.userData;

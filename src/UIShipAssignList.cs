@@ -69,7 +69,7 @@ public class UIShipAssignList : MonoBehaviour
 	void OnDisable ()
 	{
 		DataClass.Instance.OnFormationChange.OnAction -= OnFormationChange;
-		DataClass.Instance.userData.currentFleetNum.OnValChange -= OnFormationNumChange;
+		DataClass.Instance.userData.currentFleetNum.OnValChangeNoAction -= OnFormationNumChange;
 		
 		UIFormation.OnShipSelect.OnAction -= OnShipSelected;
 		UIShipHangarFilter.OnFilterChange.OnAction -= OnFilterChange;

@@ -64,6 +64,7 @@ public class UIShipBuild : MonoBehaviour
             // Returning to a category restores its last page without animation.
             dragControl.MoveToPage(lastPage[_buildId], false);
         }
+        ChangeTreeTab(lastPage[_buildId]);
     }
 
     void ChangeTreeTab(int num)

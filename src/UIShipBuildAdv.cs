@@ -143,9 +143,9 @@ public class UIShipBuildAdv: MonoBehaviour
 
 	void OnStateChange (string id)
 	{
-		// This refreshes only when the event concerns the ship type under the selection. It
-		// assumes _selectNum is a valid index into the filtered list.
-		if (StarShipData.dict[id].shipId == GetFilteredList()[_selectNum].id)
+		// This refreshes only when the event concerns the ship type under the selection. Nothing
+		// is refreshed when _selectNum is not a valid index into the filtered list.
+		if (_selectNum >= 0 && _selectNum < GetFilteredList().Count && StarShipData.dict[id].shipId == GetFilteredList()[_selectNum].id)
 			UpdateUI ();
 	}
 

@@ -246,7 +246,8 @@ public class UIShipBuildList : MonoBehaviour
         if (string.IsNullOrEmpty(id))
             return;
 
-        for (int i = 0; i < shipListSlot.Count; i++)
+        List<StarShipConst> list = GetFilteredList();
+        for (int i = 0; i < shipListSlot.Count && i < list.Count; i++)
         {
             if (shipListSlot[i]._shipID == id)
             {
@@ -256,7 +257,8 @@ public class UIShipBuildList : MonoBehaviour
         }
 
         UpdateSelectMark();
-        List<StarShipConst> list = GetFilteredList();
+        if (_selectNum < 0 || _selectNum >= list.Count)
+            return;
         StarShipConst currentShip = list[_selectNum];
 
         // The detail page is indexed into the full ship list, so the filtered position is turned

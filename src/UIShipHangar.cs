@@ -31,11 +31,13 @@ public class UIShipHangar :MonoBehaviour {
 
 	public void Init() {
 		ud = DataClass.Instance.userData;
-		// With no ships, the empty info tab is shown and handlers are not hooked, which OnDisable
-		// mirrors by returning early.
+		// With no ships, the empty info tab is shown and only the build-complete handler is hooked;
+		// OnDisable returns early in this case.
 		if(ud.shipList.Count==0) {
 			infoTab.TabSelect(1);
 			for(int i=0; i<shipSlotList.Count; i++) shipSlotList[i].gameObject.SetActive(false);
+			DataClass.Instance.OnShipBuildComplete.OnAction -= OnShipBuildComplete;
+			DataClass.Instance.OnShipBuildComplete.OnAction += OnShipBuildComplete;
 			return;
 		}
 		infoTab.TabSelect(0);
@@ -171,9 +173,10 @@ public class UIShipHangar :MonoBehaviour {
 		//update disable slot pos
         if(_selectNum==ud.shipList.Count-2) UpdatePageSlot(shipSlotList[2], _selectNum+1);
 
-		// The first ship built means hooks were never set up, so the whole view is reinitialised.
+		// The first ship built means page hooks were never set up, so the whole view is reinitialised.
 		if(ud.shipList.Count==1) {
 			_selectNum = 0;
+			DataClass.Instance.OnShipBuildComplete.OnAction -= OnShipBuildComplete;
 			Reinit();
 		}
 	}

@@ -637,7 +637,7 @@ public class UIShipHangarAdv : MonoBehaviour
     shipLevelText.text = (BuildTreeConst.GetBuildLevel(shipConst.id) + 1).ToString();
 
     // Falls back to the localized default name when the ship has no custom name.
-    shipNameText.text = string.IsNullOrEmpty(_currentShipData.shipUName) ? Localization.Get(shipConst.shipDefaultName) : viewList[_selectNum].shipUName;
+    shipNameText.text = string.IsNullOrEmpty(_currentShipData.shipUName) ? Localization.Get(shipConst.shipDefaultName) : _currentShipData.shipUName;
     shipDescText.text = Localization.Get(shipConst.shipDesc).ToUpper();
 
     mainProp.UpdateUI();

@@ -47,9 +47,10 @@ public class UIUserProfile : MonoBehaviour
 
             // Textures 10 pixels or smaller in width or height are not used or cached, so baseIcon
             // or the current sprite stays.
-            if (www.texture.width > 10 && www.texture.height > 10)
+            var texture = www.texture;
+            if (texture.width > 10 && texture.height > 10)
             {
-                icon.sprite = Sprite.Create(www.texture, new Rect(0f, 0f, www.texture.width, www.texture.height), default(Vector2));
+                icon.sprite = Sprite.Create(texture, new Rect(0f, 0f, texture.width, texture.height), default(Vector2));
                 GameServiceManager.Instance.SetProfileIconCache(url, icon.sprite);
             }
 

@@ -231,9 +231,10 @@ public class GameServiceManager : MonoBehaviour {
 				WWW www = new WWW (url);
 				yield return www;
 				profileIconIsLoading [url] = false;
-				Debug.Log ("SetImage:" + www.texture.width + " X " + www.texture.height);
-				if (www.texture.width > 10 && www.texture.height > 10) {
-					profileIconCache [url] = Sprite.Create (www.texture, new Rect (0, 0, www.texture.width, www.texture.height), new Vector2 (0.5f, 0.5f));
+				Texture2D texture = www.texture;
+				Debug.Log ("SetImage:" + texture.width + " X " + texture.height);
+				if (texture.width > 10 && texture.height > 10) {
+					profileIconCache [url] = Sprite.Create (texture, new Rect (0, 0, texture.width, texture.height), new Vector2 (0.5f, 0.5f));
 					if (playerInfo.avatarURL.Equals (url)) {
 						playerIcon.Val = profileIconCache [url];
 					}

@@ -211,7 +211,7 @@ namespace Host
             if (type == typeof(Vector3) || type == typeof(Vector2))
             {
                 float[] v = text.Split(',').Select(x => float.Parse(x, CultureInfo.InvariantCulture)).ToArray();
-                return type == typeof(Vector3) ? (object)new Vector3(v[0], v[1], v.Length > 2 ? v[2] : 0f) : new Vector2(v[0], v[1]);
+                return type == typeof(Vector3) ? new Vector3(v[0], v[1], v.Length > 2 ? v[2] : 0f) : new Vector2(v[0], v[1]);
             }
             return System.Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
         }

@@ -86,7 +86,7 @@ public class UICampaignTopInfo : MonoBehaviour
 	/// </summary>
 	public void UpdateTimeText(int leftTime)
 	{
-		timeText.text = DCUtility.GetTimeString((float)Mathf.Max(0, leftTime));
+		timeText.text = DCUtility.GetTimeString(Mathf.Max(0, leftTime));
 	}
 
 	/// <summary>

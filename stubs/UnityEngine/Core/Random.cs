@@ -48,8 +48,8 @@ namespace UnityEngine
 
         public static int Range(int min, int max)
         {
-            if (min < max) return (int)(min + (long)(NextUInt() % (uint)((long)max - min)));
-            if (min > max) return (int)(min - (long)(NextUInt() % (uint)((long)min - max)));
+            if (min < max) return (int)(min + NextUInt() % (uint)((long)max - min));
+            if (min > max) return (int)(min - NextUInt() % (uint)((long)min - max));
             return min;
         }
 

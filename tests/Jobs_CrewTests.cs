@@ -179,6 +179,7 @@ namespace Tests
             UICrewTrainingList._currentSelectedCrew = other.crewUId;
             int mineral = User.mineral.Val;
             GameHost.Lines("tap UICrewTrainingList.ButtonAct_Training");
+            Assert.Equal(mineral, User.mineral.Val);
             Assert.Equal(CrewState.Standby, other.state);
             Assert.Null(TimerBuildRecord.GetTimerRecord("training-" + other.crewUId));
 

@@ -86,7 +86,7 @@ namespace StandIn
                         if (other.m_Done) continue;
                         co.m_WaitKind = WaitCoroutine;
                         return;
-                    case AsyncOperation op:
+                    case AsyncOperation _:
                         co.m_WaitKind = WaitAsync;
                         return;
                     default:

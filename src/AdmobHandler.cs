@@ -14,10 +14,10 @@ public class AdmobHandler : MonoBehaviour
     public static AdmobHandler Instance;
 
     private InterstitialAd interstitial;
-    private bool loadedInterstitial = false;
+    private bool loadingInterstitial = false;
 
     private Action<bool> rewardAction = null;
-    private bool loadedReward = false;
+    private bool loadingReward = false;
     private bool isReward = false;
     
 
@@ -76,7 +76,7 @@ public class AdmobHandler : MonoBehaviour
     IEnumerator WaitRequestAllAds()
     {
         RequestRewardVideo();        
-        while( loadedReward )
+        while( loadingReward )
         {
             yield return null;
         }
@@ -109,9 +109,8 @@ public class AdmobHandler : MonoBehaviour
             return;
         }
 
-        // The name reads "loaded", but the flag is true only while a load is pending. Both load
-        // handlers clear it.
-        if (loadedInterstitial) // 이미 로딩 중. 요청 중복.
+        // Both load handlers clear the flag.
+        if (loadingInterstitial) // 이미 로딩 중. 요청 중복.
         {
             return;
         }
@@ -134,7 +133,7 @@ public class AdmobHandler : MonoBehaviour
 
         // Set after LoadAd. A load that finishes inside LoadAd would clear the flag before it is
         // set, leaving it stuck at true.
-        loadedInterstitial = true;
+        loadingInterstitial = true;
     }
 
     // Show Interstitial
@@ -164,7 +163,7 @@ public class AdmobHandler : MonoBehaviour
             // 광고가 이미 있음.
             return;
         }
-        if (loadedReward)
+        if (loadingReward)
         {
             // 이미 로딩 중.
             return;
@@ -173,7 +172,7 @@ public class AdmobHandler : MonoBehaviour
         string adUnitId = "ca-app-pub-XXXXXXXXXXXXXXXX/XXXXXXXXXX";
         RewardBasedVideoAd.Instance.LoadAd(CreateAdRequest(), adUnitId);
 
-        loadedReward = true;
+        loadingReward = true;
     }
 
     public void ShowRewardVideo(Action<bool> handler = null)
@@ -206,12 +205,12 @@ public class AdmobHandler : MonoBehaviour
 
     public void HandleOnAdLoaded(object sender, EventArgs args)
     {
-        loadedInterstitial = false;
+        loadingInterstitial = false;
     }
 
     public void HandleOnAdFailedToLoad(object sender, AdFailedToLoadEventArgs args)
     {
-        loadedInterstitial = false;
+        loadingInterstitial = false;
     }
 
     public void HandleOnAdOpened(object sender, EventArgs args)
@@ -236,12 +235,12 @@ public class AdmobHandler : MonoBehaviour
 
     public void HandleRewardBasedVideoLoaded(object sender, EventArgs args)
     {
-        loadedReward = false;
+        loadingReward = false;
     }
 
     public void HandleRewardBasedVideoFailedToLoad(object sender, AdFailedToLoadEventArgs args)
     {
-        loadedReward = false;
+        loadingReward = false;
     }
 
     public void HandleRewardBasedVideoOpened(object sender, EventArgs args)

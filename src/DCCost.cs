@@ -32,19 +32,18 @@ public class DCCost
         {
             DCCost c = (i < c1.Length) ? c1[i] : c2[i - c1.Length];
 
-            bool noTypeFound = false;
+            bool typeFound = false;
             for (int k = 0; k < list.Count; ++k)
             {
                 if (list[k].type == c.type)
                 {
-                    // Despite its name, this flag is true when a matching type was found.
-                    noTypeFound = true;
+                    typeFound = true;
                     list[k].amount += c.amount;
                     break;
                 }
             }
 
-            if (noTypeFound == false)
+            if (typeFound == false)
             {
                 list.Add(new DCCost(c.type, c.amount));
             }

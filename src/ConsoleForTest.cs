@@ -682,9 +682,9 @@ public class UIPlanetSelect : MonoBehaviour
 		}
 		if (ud.lastPlayedStage < 0)
 		{
-			// With no last stage saved, the focus goes to the last completed stage. When
-			// completeStage is 0, this stays -1 and the next line would index at -1.
-			ud.lastPlayedStage = ud.GetGalaxyData(gc.id).completeStage - 1;
+			// With no last stage saved, the focus goes to the last completed stage, or to the
+			// first when none is completed.
+			ud.lastPlayedStage = Mathf.Max(0, ud.GetGalaxyData(gc.id).completeStage - 1);
 		}
 		StageData stageData = ud.GetStageData(gc.stageID[ud.lastPlayedStage]);
 		int result = ud.lastPlayedStage;

@@ -82,9 +82,10 @@ namespace Tests
         {
             GameHost.Boot();
             var user = DataClass.Instance.userData;
-            user.lastPlayedStage = 0;
+            user.lastPlayedStage = -1; // no stage played and none cleared: the focus goes to the first
             string screen = GameHost.Lines("open MenuPlanetSelect", "wait 0.5", "screen");
             Assert.Contains(Localization.Get("name-stage01-01"), screen);
+            Assert.Equal(0, user.lastPlayedStage);
 
             // The newest planet on the wheel is the third stage, locked for a new player.
             GameHost.Lines("tap UIPlanetEntity.ButtonAct_Select", "wait 0.2");

@@ -42,8 +42,8 @@ public class SpinFixedCurve : MonoBehaviour
     }
 
     /// <summary>
-    /// The curves are read at seconds since enable and scaled by delta*360. rotationsPerSecond is
-    /// added after that scaling, so it applies as that many degrees per call.
+    /// The curves are read at seconds since enable and added to rotationsPerSecond; the sum is
+    /// scaled by delta*360, so both are turns per second.
     /// </summary>
     public void ApplyDelta(float delta)
     {
@@ -51,10 +51,10 @@ public class SpinFixedCurve : MonoBehaviour
 
         float t = (ignoreTimeScale ? Time.realtimeSinceStartup : Time.time) - startTime;
 
-        // Example: a curve value of 0.25 with a delta of 0.02 s adds 1.8 degrees on top of
+        // Example: a curve value of 0.25 with a delta of 0.02 s adds 1.8 degrees to the turn of
         // rotationsPerSecond.
-        Vector3 speed = rotationsPerSecond +
-            new Vector3(xCurve.Evaluate(t), yCurve.Evaluate(t), zCurve.Evaluate(t)) * delta;
+        Vector3 speed = (rotationsPerSecond +
+            new Vector3(xCurve.Evaluate(t), yCurve.Evaluate(t), zCurve.Evaluate(t))) * delta;
 
         Quaternion rot = Quaternion.Euler(speed);
 
